@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Creates  a popup box for an enum property.
+/// </summary>
+[System.AttributeUsage(System.AttributeTargets.Field)]
+public class EnumActionAttribute : PropertyAttribute
+{
+    public System.Type enumType;
+
+    public EnumActionAttribute(System.Type enumType)
+    {
+        this.enumType = enumType;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FishScrollItem : MonoBehaviour
+{
+  public Transform fishParent;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LocalisedImage
+{
+    public LocManager.Languages language;
+    public Sprite localisedImage;
+}
