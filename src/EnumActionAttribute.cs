@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Creates  a popup box for an enum property.
 /// </summary>
-[System.AttributeUsage(System.AttributeTargets.Field)]
+[System.AttributeUsage(System.AttributeTargets.Field | System.AttributeTargets.Method)]
 public class EnumActionAttribute : PropertyAttribute
 {
     public System.Type enumType;

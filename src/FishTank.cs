@@ -12,7 +12,6 @@ public class SaveData
 }
 
 
-public enum fishTankCamStates {FreeMovement, Locked};
 public class FishTank : MonoBehaviour {
     public static FishTank instance { get; private set; }
 

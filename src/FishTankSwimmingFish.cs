@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-public enum tankFishStates { Swimming, Resting };
 public class FishTankSwimmingFish : MonoBehaviour {
     private FishTank tank;
     private Rect swimRect;

@@ -7,4 +7,5 @@ public enum tankFishStates
 {
     Swimming,
     Selected,
+    Resting,
 }

@@ -1,0 +1,262 @@
+// Stand-in for the Unity engine's object model: Object, GameObject, Component, Behaviour,
+// MonoBehaviour and ScriptableObject, with Unity's null semantics for destroyed objects.
+// Lifecycle calls go through Engine (Engine.cs); copies through Cloner (Serialization.cs).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal bool destroyed;
+        string objName;
+        static int nextId;
+        readonly int id = ++nextId;
+
+        public virtual string name { get { return objName ?? ""; } set { objName = value; } }
+        public HideFlags hideFlags { get; set; }
+        public int GetInstanceID() { return id; }
+        public override string ToString() { return name + " (" + GetType().Name + ")"; }
+        public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
+        public override int GetHashCode() { return id; }
+
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.Destroy(obj, t); }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
+        public static void DontDestroyOnLoad(Object obj) { }
+
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false, null, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, null, null); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, true, position, rotation); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, true, position, rotation); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, true, position, rotation); }
+
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static Object FindObjectOfType(Type t) { return Engine.FindAll(t, false).FirstOrDefault(); }
+        public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindAll(typeof(T), false).Cast<T>().ToArray(); }
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return Engine.FindAll(typeof(T), includeInactive).Cast<T>().ToArray(); }
+        public static Object[] FindObjectsOfType(Type t) { return Engine.FindAll(t, false).ToArray(); }
+    }
+
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum Space { World, Self }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeSelfValue = true;
+        internal bool isAsset;
+        internal int order = Engine.NextOrder();
+        public int layer;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name, params Type[] comps)
+        {
+            this.name = name;
+            var t = new Transform(); t.go = this; components.Add(t);
+            Engine.Register(this);
+            foreach (var c in comps) AddComponent(c);
+        }
+
+        public Transform transform { get { return (Transform)components[0]; } }
+        public GameObject gameObject { get { return this; } }
+        public bool activeSelf { get { return activeSelfValue; } }
+        public bool activeInHierarchy { get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        public bool isStatic { get; set; }
+        internal bool IsAsset { get { return transform.root.gameObject.isAsset; } }
+        public UnityEngine.SceneManagement.Scene scene { get { return new UnityEngine.SceneManagement.Scene(); } }
+
+        public void SetActive(bool value)
+        {
+            if (value == activeSelfValue) return;
+            bool was = activeInHierarchy;
+            activeSelfValue = value;
+            if (was != activeInHierarchy) Engine.ActiveChanged(this, !was);
+        }
+
+        public bool CompareTag(string t) { return tag == t; }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(RectTransform) && !(transform is RectTransform)) return ToRect();
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
+            foreach (var req in type.GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>())
+                foreach (var rt in new[] { req.m_Type0, req.m_Type1 })
+                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+            var c = (Component)Activator.CreateInstance(type, true);
+            Attach(c);
+            Engine.ComponentAdded(c);
+            return c;
+        }
+        RectTransform ToRect()
+        {
+            var old = transform; var r = new RectTransform();
+            r.go = this; r.parentT = old.parentT; r.children.AddRange(old.children);
+            r.localPosition = old.localPosition; r.localRotation = old.localRotation; r.localScale = old.localScale;
+            foreach (var c in old.children) c.parentT = r;
+            var list = old.parentT == null ? Engine.roots : old.parentT.children;
+            list[list.IndexOf(old)] = r;
+            components[0] = r;
+            return r;
+        }
+        internal void Attach(Component c) { c.go = this; components.Add(c); }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        public Component GetComponent(Type t) { foreach (var c in components) if (!c.destroyed && t.IsInstanceOfType(c)) return c; return null; }
+        public Component GetComponent(string typeName) { foreach (var c in components) if (!c.destroyed && c.GetType().Name == typeName) return c; return null; }
+        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
+        public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return transform.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
+
+        public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string method, object value, SendMessageOptions options)
+        {
+            foreach (var mb in components.OfType<MonoBehaviour>().ToArray()) Engine.Send(mb, method, value);
+        }
+        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (var mb in GetComponentsInChildren<MonoBehaviour>()) Engine.Send(mb, method, value);
+        }
+
+        public static GameObject Find(string name) { return Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+        public static GameObject FindGameObjectWithTag(string tag) { return Engine.AllGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
+        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
+    }
+
+    public class Component : Object
+    {
+        internal GameObject go;
+        public GameObject gameObject { get { return go; } }
+        public Transform transform { get { return go.transform; } }
+        public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
+        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public bool CompareTag(string t) { return go.CompareTag(t); }
+
+        public T GetComponent<T>() { return go.GetComponent<T>(); }
+        public Component GetComponent(Type t) { return go.GetComponent(t); }
+        public Component GetComponent(string typeName) { return go.GetComponent(typeName); }
+        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+        public T[] GetComponentsInParent<T>() { return transform.GetComponentsInParent<T>(); }
+        public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(method, value, options); }
+        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(method, value, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool enabledValue = true;
+        public bool enabled
+        {
+            get { return enabledValue; }
+            set
+            {
+                if (value == enabledValue) return;
+                enabledValue = value;
+                Engine.EnabledChanged(this);
+            }
+        }
+        public bool isActiveAndEnabled { get { return enabledValue && !destroyed && go != null && go.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started, onEnableCalled;
+        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal readonly List<Engine.Invocation> invokes = new List<Engine.Invocation>();
+
+        public bool useGUILayout { get; set; }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = Engine.FindMethod(GetType(), methodName);
+            var r = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
+            var c = Engine.StartCoroutine(this, r);
+            c.methodName = methodName;
+            return c;
+        }
+        public void StopCoroutine(Coroutine c) { if (c != null) c.stopped = true; }
+        public void StopCoroutine(IEnumerator r) { foreach (var c in coroutines) if (c.Holds(r)) c.stopped = true; }
+        public void StopCoroutine(string methodName) { foreach (var c in coroutines) if (c.methodName == methodName) c.stopped = true; }
+        public void StopAllCoroutines() { foreach (var c in coroutines) c.stopped = true; }
+
+        public void Invoke(string methodName, float time) { invokes.Add(new Engine.Invocation { method = methodName, due = Time.time + time, repeat = -1 }); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add(new Engine.Invocation { method = methodName, due = Time.time + time, repeat = repeatRate }); }
+        public void CancelInvoke() { invokes.Clear(); }
+        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
+        public bool IsInvoking() { return invokes.Count > 0; }
+        public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type t)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(t, true);
+            Engine.Send(so, "Awake", null);
+            Engine.Send(so, "OnEnable", null);
+            return so;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1;
+        public RequireComponent(Type t) { m_Type0 = t; }
+        public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
+    }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    public abstract class PropertyAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string name) { } }
+
+    public class UnityException : Exception { public UnityException() { } public UnityException(string message) : base(message) { } }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene { public string name { get { return "Main"; } } public int buildIndex { get { return 0; } } }
+    public static class SceneManager
+    {
+        public static Scene GetActiveScene() { return new Scene(); }
+    }
+}

@@ -1,0 +1,169 @@
+// Stand-in for Unity's Transform and RectTransform: the hierarchy with local and world
+// position, rotation and scale.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentT;
+        internal readonly List<Transform> children = new List<Transform>();
+        Vector3 localPos;
+        Quaternion localRot = Quaternion.identity;
+        Vector3 localScl = Vector3.one;
+
+        public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
+        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
+        public Vector3 localScale { get { return localScl; } set { localScl = value; } }
+        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+
+        public Vector3 position
+        {
+            get { return parentT == null ? localPos : parentT.TransformPoint(localPos); }
+            set { localPos = parentT == null ? value : parentT.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return parentT == null ? localRot : parentT.rotation * localRot; }
+            set { localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale { get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
+        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
+        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+
+        public Vector3 TransformPoint(Vector3 p) { var w = localRot * Vector3.Scale(localScl, p) + localPos; return parentT == null ? w : parentT.TransformPoint(w); }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            if (parentT != null) p = parentT.InverseTransformPoint(p);
+            var v = Quaternion.Inverse(localRot) * (p - localPos);
+            return new Vector3(Div(v.x, localScl.x), Div(v.y, localScl.y), Div(v.z, localScl.z));
+        }
+        static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
+
+        public void Translate(Vector3 t) { Translate(t, Space.Self); }
+        public void Translate(Vector3 t, Space space) { position += space == Space.Self ? TransformDirection(t) : t; }
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+        public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
+        public void Rotate(Vector3 euler, Space space)
+        {
+            var q = Quaternion.Euler(euler);
+            if (space == Space.Self) localRotation = localRot * q; else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+        public void Rotate(Vector3 axis, float angle, Space space)
+        {
+            var q = Quaternion.AngleAxis(angle, axis);
+            if (space == Space.Self) localRotation = localRot * q; else rotation = q * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            var q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Vector3 target) { var d = target - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
+        public void LookAt(Transform target) { LookAt(target.position); }
+
+        public Transform parent { get { return parentT; } set { SetParent(value, true); } }
+        public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int i) { return children[i]; }
+        public int GetSiblingIndex() { return parentT == null ? Engine.RootIndex(this) : parentT.children.IndexOf(this); }
+        public void SetSiblingIndex(int i)
+        {
+            var list = parentT == null ? Engine.roots : parentT.children;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(i, list.Count)), this);
+        }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
+        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parentT) return;
+            var wp = position; var wr = rotation; var ws = lossyScale;
+            bool wasActive = go.activeInHierarchy;
+            if (parentT != null) parentT.children.Remove(this); else Engine.roots.Remove(this);
+            parentT = p;
+            if (p != null) p.children.Add(this); else Engine.roots.Add(this);
+            if (worldPositionStays)
+            {
+                position = wp; rotation = wr;
+                var ps = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+            }
+            if (wasActive != go.activeInHierarchy) Engine.ActiveChanged(go, !wasActive);
+        }
+
+        public Transform Find(string path)
+        {
+            Transform t = this;
+            foreach (var part in path.Split('/'))
+            {
+                t = t.children.FirstOrDefault(c => c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+        public Transform FindChild(string name) { return Find(name); }
+
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+
+        internal IEnumerable<Transform> SelfAndDescendants()
+        {
+            yield return this;
+            foreach (var c in children.ToArray())
+                foreach (var d in c.SelfAndDescendants()) yield return d;
+        }
+        public new T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+        public new T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public new T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+        public new T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            return Collect<T>(includeInactive).ToArray();
+        }
+        IEnumerable<T> Collect<T>(bool includeInactive)
+        {
+            if (!includeInactive && !go.activeSelfValue) yield break;
+            foreach (var c in go.GetComponents<T>()) yield return c;
+            foreach (var ch in children.ToArray())
+                foreach (var c in ch.Collect<T>(includeInactive)) yield return c;
+        }
+        public new T GetComponentInParent<T>() { for (var t = this; t != null; t = t.parentT) { var c = t.go.GetComponent<T>(); if (c != null && !c.Equals(null)) return c; } return default(T); }
+        public new T[] GetComponentsInParent<T>() { var l = new List<T>(); for (var t = this; t != null; t = t.parentT) l.AddRange(t.go.GetComponents<T>()); return l.ToArray(); }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100, 100);
+        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+        public Vector2 offsetMin { get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); } set { } }
+        public Vector2 offsetMax { get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); } set { } }
+        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+        public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            var r = rect;
+            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
+        public enum Axis { Horizontal, Vertical }
+    }
+}
