@@ -60,7 +60,7 @@ public class AdManager : MonoBehaviour
         }
     }
 
-	public static void ShowVideoAd ( Action successCallback, Action failedToShowAdCallback, Action userCancelledAdCallBack )
+	public static void ShowVideoAd ( Action successCallback, Action failedToShowAdCallback = null, Action userCancelledAdCallBack = null )
 	{
 		Debug.Log ( "Show video ad" );
 

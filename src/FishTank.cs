@@ -122,7 +122,7 @@ public class FishTank : MonoBehaviour {
         TimeValidator.Instance.TimeBasedAction(GetCurrentTankStage().treasureChest.BeginCollect);
     }
 
-    public int GetAvailableCoins(bool _collect)
+    public int GetAvailableCoins(bool _collect = false)
     {
         int result = 0;
         if (!FTUEManager.instance.HasScreenAlreadyBeenShown("FTUE_Tank_CollectCoins"))
@@ -333,7 +333,7 @@ public class FishTank : MonoBehaviour {
         {
             FTUEManager.instance.ShowScreenIfNecessary("FTUE_Feeding_FeedFish");
         }
-        else if (_position == CameraPositions.FishTank)
+        else if (_position == CameraPositions.Fishtank)
         {
             FTUEManager.instance.ShowScreenIfNecessary("FTUE_Tank_GenerateCoins");
         }

@@ -104,7 +104,7 @@ public static class IcyUtils
     /// <summary>
     /// Works depth-first, setting the object's layer before each child subtree.
     /// </summary>
-    public static void ChangeLayersRecursively(GameObject obj, int newLayer)
+    public static void ChangeLayersRecursively(this GameObject obj, int newLayer)
     {
         obj.layer = newLayer;
 

@@ -9,5 +9,6 @@ public enum PurchaseTypes
 {
     IAP = 1 << 0,
     ADS = 1 << 1,
-    CHALLENGE = 1 << 2
+    CHALLENGE = 1 << 2,
+    ANY = ~0
 }

@@ -194,7 +194,11 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
-        public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
+        public static void LogException(Exception e)
+        {
+            var frames = (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection")).Take(3);
+            Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + string.Join("\n", frames));
+        }
         public static void LogException(Exception e, Object context) { LogException(e); }
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }

@@ -301,8 +301,8 @@ namespace UnityEngine
         public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
         public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
         public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } set { x = value.x - width / 2f; y = value.y - height / 2f; } }
-        public Vector2 min { get { return new Vector2(xMin, yMin); } }
-        public Vector2 max { get { return new Vector2(xMax, yMax); } }
+        public Vector2 min { get { return new Vector2(xMin, yMin); } set { xMin = value.x; yMin = value.y; } }
+        public Vector2 max { get { return new Vector2(xMax, yMax); } set { xMax = value.x; yMax = value.y; } }
         public float xMin { get { return x; } set { width += x - value; x = value; } }
         public float yMin { get { return y; } set { height += y - value; y = value; } }
         public float xMax { get { return x + width; } set { width = value - x; } }

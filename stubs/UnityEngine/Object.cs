@@ -75,6 +75,8 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
+        [Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
+        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy { get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public bool isStatic { get; set; }

@@ -203,8 +203,9 @@ namespace UnityEngine
         }
         public struct MinMaxGradient
         {
-            public Color color;
-            public MinMaxGradient(Color c) { color = c; }
+            public Color color, colorMin, colorMax;
+            public MinMaxGradient(Color c) { color = colorMin = colorMax = c; }
+            public MinMaxGradient(Color min, Color max) { colorMin = min; colorMax = max; color = max; }
             public static implicit operator MinMaxGradient(Color c) { return new MinMaxGradient(c); }
         }
         [Serializable]
@@ -216,6 +217,7 @@ namespace UnityEngine
             public MinMaxCurve startLifetime = 1f, startSize = 1f, startSpeed = 1f;
             public MinMaxGradient startColor = Color.white;
             public float simulationSpeed = 1f;
+            public float startLifetimeMultiplier { get { return startLifetime.constant; } set { startLifetime.constant = value; } }
         }
         [Serializable]
         public class EmissionModule { public bool enabled = true; public MinMaxCurve rateOverTime = 10f; }

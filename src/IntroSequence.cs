@@ -1,0 +1,34 @@
+/*
+ * The short sequence that opens each round: Init shows the intro objects and plays the intro
+ * animation from its start, then hides them again after introDuration seconds.
+ */
+using UnityEngine;
+
+public class IntroSequence : MonoBehaviour
+{
+    public static IntroSequence instance = null;
+
+    [SerializeField] private GameObject introRoot;
+    [SerializeField] private Animator introAnimator;
+    [SerializeField] private string introState = "Intro";
+    [SerializeField] private float introDuration = 1.5f;
+
+    private void Awake()
+    {
+        instance = this;
+    }
+
+    public void Init()
+    {
+        CancelInvoke("Finish");
+        introRoot.SetActive(true);
+        if (introAnimator != null)
+            introAnimator.Play(introState, 0, 0f);
+        Invoke("Finish", introDuration);
+    }
+
+    private void Finish()
+    {
+        introRoot.SetActive(false);
+    }
+}

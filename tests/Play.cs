@@ -1,0 +1,34 @@
+// Shared by the tests: a fresh start of the game on its own PlayerPrefs file, driven by the
+// start's commands as a player would.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Play : IDisposable
+{
+    public readonly StringWriter Output = new StringWriter();
+    readonly Commands commands;
+    public readonly string PrefsFile;
+
+    /// <summary>Starts the game; with a prefs file, carries its saved progress on.</summary>
+    public Play(string prefsFile = null)
+    {
+        PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+        PlayerPrefs.FilePath = PrefsFile;
+        Scene.Load();
+        commands = new Commands(Output);
+    }
+
+    /// <summary>Runs the start's commands, one a line; returns what they printed.</summary>
+    public string Do(params string[] lines)
+    {
+        var start = Output.GetStringBuilder().Length;
+        foreach (var l in lines) commands.Run(l);
+        return Output.ToString().Substring(start);
+    }
+
+    public void Dispose() { }
+}
