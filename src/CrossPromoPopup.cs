@@ -20,6 +20,6 @@ public class CrossPromoPopup : MonoBehaviour
         LocManager.Instance.SetText(buttonText, LocManager.Categories.Menu, _popupData.buttonText);
         popupImage.sprite = _popupData.popupSprite;
 
-        GetComponentInChildren<OpenAppstoreURL>().AndroidBundleID = _popupData.url;
+        GetComponentInChildren<OpenAppstoreURL>(true).AndroidBundleID = _popupData.url;
     }
 }

@@ -204,6 +204,7 @@ public class EOR_UI : MonoBehaviour {
         PopulateTankButtonCharacter();
 
         RateUsPanel.instance.PlaythroughComplete();
+        StartScoreTick();
     }
 
     public void StartScoreTick() {

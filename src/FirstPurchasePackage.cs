@@ -54,7 +54,7 @@ public class FirstPurchasePackage : MonoBehaviour
     {
         instance = this;
         GameController.ResetGame += RoundEnd;
-        this.gameObject.SetActive(this.ShouldBeEnabled());
+        TimeValidator.Instance.TimeBasedAction(() => this.gameObject.SetActive(this.ShouldBeEnabled()), false);
     }
 
     #endregion

@@ -283,6 +283,7 @@ public class FishTank : MonoBehaviour {
                 FishTankSwimmingFish fishTankFish = go.AddComponent<FishTankSwimmingFish>();
                 fishTankFish.Init(this, swimmingRect, fishList[i], minFishScale, maxFishScale);
                 tankFishList.Add(fishTankFish);
+                UpgradeUI.instance.AddFishToUpgradeUI(fishTankFish);
                 go.SetActive(true);
                 IcyUtils.ChangeLayersRecursively(go, this.gameObject.layer);
             }

@@ -785,11 +785,11 @@ public class Player : Entity {
     {
         if (!FTUEManager.instance.ShowScreenIfNecessary("FTUE_Eggs_Eggsperience"))
         {
-            EOR_UI.instance.Init();
             PanelManager.Instance.SwitchToScreen(PanelID.Game, PanelID.EOR);
+            EOR_UI.instance.Init();
         }
         else
-            PopupWindowUI.instance.SetConfirmCallback(delegate { Inventory.Currencies.Set(Inventory.CurrencyTypes.CurrentScore, 500); EOR_UI.instance.Init(true); PanelManager.Instance.SwitchToScreen(PanelID.Game, PanelID.EOR); });
+            PopupWindowUI.instance.SetConfirmCallback(delegate { Inventory.Currencies.Set(Inventory.CurrencyTypes.CurrentScore, 500); PanelManager.Instance.SwitchToScreen(PanelID.Game, PanelID.EOR); EOR_UI.instance.Init(true); });
     }
     private void ResetGame()
     {
@@ -798,6 +798,9 @@ public class Player : Entity {
 
     private void AddXP(int xpAmount)
     {
+        experience += xpAmount;
+        if (onEXPAdded != null)
+            onEXPAdded(xpAmount);
     }
 
     private void OnApplicationQuit()

@@ -1,6 +1,7 @@
 /*
  * A floating points label. Init fetches its parts when they are not set and makes it fully
- * visible again, ready for PointsPopupPool to place and fade it.
+ * visible again, ready for PointsPopupPool to place and fade it. At Start, the label in the scene
+ * registers itself as the pool's template.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,6 +11,11 @@ public class PointsPopupNotifier : MonoBehaviour
     public RectTransform rectTrans;
     public Text textObj;
     public CanvasGroup canvasGroup;
+
+    private void Start()
+    {
+        PointsPopupPool.instance.SetPointsPopupOriginal(gameObject);
+    }
 
     public void Init()
     {

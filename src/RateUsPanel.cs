@@ -54,7 +54,7 @@ public class RateUsPanel : MonoBehaviour
             return true;
         }
 
-        else if (TimeValidator.Instance.GetRealTime().Subtract(timeToDisplayNext).TotalSeconds < 0)
+        else if (timeToDisplayNext != DateTime.MinValue && TimeValidator.Instance.GetRealTime().Subtract(timeToDisplayNext).TotalSeconds > 0)
         {
             timeToDisplayNext = DateTime.MaxValue;
             PlayerPrefs.DeleteKey("TimeForNextRateUsPopup");

@@ -300,10 +300,11 @@ public class ScreenScroller : MonoBehaviour
 
     /// <summary>
     /// Turns off every active scroll panel through PanelManager and leaves currentPanelIndex
-    /// unchanged.
+    /// unchanged; an ease under way stops, so its end does not turn the neighbours back on.
     /// </summary>
     public void DisableAllScreens()
     {
+        scrolling = false;
         for (int i = 0; i < scrollPanelList.Count; ++i)
         {
             if (scrollPanelList[i].gameObject.activeSelf)

@@ -212,6 +212,7 @@ namespace UnityEngine
         public class MainModule
         {
             internal MainModule(ParticleSystem ps) { }
+            MainModule() { }
             public bool playOnAwake = true, loop;
             public float duration = 1f;
             public MinMaxCurve startLifetime = 1f, startSize = 1f, startSpeed = 1f;

@@ -58,6 +58,7 @@ namespace UnityEngine
                 copy.name = so.name + "(Clone)";
                 return copy;
             }
+            if (original is Material mat) return new Material(mat) { name = mat.name + "(Clone)" };
             var srcGo = original is Component c0 ? c0.gameObject : (GameObject)original;
             var map = new Dictionary<object, object>();
             Engine.BeginLoad();

@@ -1,0 +1,118 @@
+// Jobs 8, 9 and 13 from the start: screens, character select, tutorial.
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+    static Play Fresh(bool skipTutorial = true)
+    {
+        var p = new Play();
+        if (skipTutorial) p.Do("tap FTUE_SkipAll", "tap PopupConfirm", "frames 30");
+        return p;
+    }
+
+    [Fact]
+    public void Job8_SwipeAndNavBarMoveBetweenScreens()
+    {
+        using var p = Fresh();
+        Assert.Equal(PanelID.MainMenu, ScreenScroller.Instance.GetCurrentPanel());
+        p.Do("touch 900 1000", "drag 600 1000", "drag 300 1000", "release", "frames 90");
+        Assert.Equal(PanelID.Egg, ScreenScroller.Instance.GetCurrentPanel());
+        Assert.Contains("tap Nav_Egg: the button is not interactable", p.Do("tap Nav_Egg"));
+        p.Do("touch 200 1000", "drag 500 1000", "drag 800 1000", "release", "frames 90");
+        Assert.Equal(PanelID.MainMenu, ScreenScroller.Instance.GetCurrentPanel());
+        p.Do("tap Nav_FishTank", "frames 90");
+        Assert.Contains("panels: FishTank, Egg, Currency, MainNav", p.Do("show"));
+        Assert.False(GameObject.Find("Nav_FishTank").GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void Screens_NavigateBackAndEdges()
+    {
+        using var p = Fresh();
+        PanelManager.Instance.SwitchToScreen(PanelID.Egg, PanelID.HatchScreen);
+        PanelManager.Instance.SwitchToScreen(PanelID.HatchScreen, PanelID.UnlockFish);
+        Assert.Equal(PanelID.HatchScreen, PanelManager.Instance.NavigateBack());
+        Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.HatchScreen));
+        Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.UnlockFish));
+        Assert.Equal(PanelID.Egg, PanelManager.Instance.NavigateBack());
+        Assert.Equal(default(PanelID), PanelManager.Instance.NavigateBack());
+        // A swipe right on the first page and a slow drag change nothing.
+        p.Do("tap Nav_Shop", "frames 90", "touch 200 1000", "drag 800 1000", "release", "frames 60");
+        Assert.Equal(PanelID.Shop, ScreenScroller.Instance.GetCurrentPanel());
+        p.Do("touch 800 1000", "wait 1", "drag 200 1000", "release", "frames 60");
+        Assert.Equal(PanelID.Shop, ScreenScroller.Instance.GetCurrentPanel());
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void Job9_CharacterSelect_AdsUnlockAndSelect()
+    {
+        using var p = Fresh();
+        p.Do("tap Nav_CharacterSelect", "frames 60");
+        var snap = Object.FindObjectOfType<ScrollSnap>();
+        snap.SetScrollPos(2); // Turtle: three ads
+        Assert.Contains("AdPurchaseButton", p.Do("show"));
+        p.Do("tap AdPurchaseButton", "frames 5", "tap AdPurchaseButton", "frames 5");
+        Assert.Equal(CharacterLockState.Locked, CharacterSelect.IsCharacterUnlocked("Turtle"));
+        Assert.Contains("AdCount=\"2/3\"", p.Do("show"));
+        p.Do("tap AdPurchaseButton", "frames 5");
+        Assert.Equal(CharacterLockState.Unlocked, CharacterSelect.IsCharacterUnlocked("Turtle"));
+        Assert.Equal("Turtle", PlayerPrefs.GetString("selectedCharacter"));
+        snap.SetScrollPos(0);
+        p.Do("tap SelectButton");
+        Assert.Equal("Clownfish", PlayerPrefs.GetString("selectedCharacter"));
+        p.Do("tap AbilityInfo_1", "frames 2");
+        Assert.Contains("Health Boost", p.Do("show"));
+        using var again = new Play(p.PrefsFile);
+        Assert.Equal(CharacterLockState.Unlocked, CharacterSelect.IsCharacterUnlocked("Turtle"));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void CharacterSelect_LockedFishCannotBeSelected()
+    {
+        using var p = Fresh();
+        p.Do("tap Nav_CharacterSelect", "frames 60");
+        Object.FindObjectOfType<ScrollSnap>().SetScrollPos(1); // Pufferfish: bought for money only
+        var o = p.Do("show", "tap SelectButton");
+        Assert.DoesNotContain("SelectButton,", o);
+        Assert.Contains("tap SelectButton: the button is not showing", o);
+        Assert.Equal("Clownfish", PlayerPrefs.GetString("selectedCharacter"));
+    }
+
+    [Fact]
+    public void Job13_TutorialChapterSavedResumedAndSkipped()
+    {
+        using var p = Fresh(false);
+        var o = p.Do("show");
+        Assert.Contains("Welcome!", o);
+        Assert.True(FTUEManager.instance.IsScreenBeingShown());
+        p.Do("tap PopupConfirm", "frames 2");
+        var shown = FTUEManager.instance.LastScreenShown;
+        Assert.Equal("FTUE_Intro_Welcome", shown.screenKey);
+        var tap = GameObject.Find("FTUE_Intro_TapToPlay");
+        Assert.NotNull(tap.GetComponentInChildren<UI_FTUEHighlight>());
+        Assert.NotNull(tap.GetComponentInChildren<StickToOtherTransformsPosition>());
+        // Restarting mid-chapter starts the chapter again.
+        using (var again = new Play(p.PrefsFile)) Assert.Contains("Welcome!", again.Do("show"));
+        using (var again = new Play(p.PrefsFile))
+        {
+            again.Do("tap PopupConfirm", "tap PlayButton");
+            Assert.Equal(GameStates.Game, GameController.currentState);
+        }
+        using (var third = new Play(p.PrefsFile))
+        {
+            Assert.DoesNotContain("Welcome!", third.Do("show"));
+            Assert.False(FTUEManager.instance.IsScreenBeingShown());
+            Assert.False(FTUEManager.instance.IsFTUECompleted);
+        }
+        using var skip = Fresh(false);
+        skip.Do("tap FTUE_SkipAll");
+        Assert.True(FTUEManager.instance.IsFTUECompleted);
+        Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.FTUE));
+        Assert.False(FTUEManager.instance.ShowScreenIfNecessary("FTUE_Feeding_FeedFish"));
+        Assert.Empty(Debug.Errors);
+    }
+}

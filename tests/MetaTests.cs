@@ -1,0 +1,137 @@
+// Jobs 10, 11 and 12 from the start: eggs, the fish tank, fish food and feeding.
+using System;
+using UnityEngine;
+using Xunit;
+using C = Inventory.CurrencyTypes;
+
+public class MetaTests
+{
+    static Play Fresh()
+    {
+        var p = new Play();
+        p.Do("tap FTUE_SkipAll", "tap PopupConfirm", "frames 30");
+        return p;
+    }
+
+    /// <summary>A touch on a world object of the tank, through the tank camera.</summary>
+    static string TapWorld(Play p, string name)
+    {
+        var s = FishTank.instance.cam.WorldToScreenPoint(GameObject.Find(name).transform.position);
+        return p.Do(FormattableString.Invariant($"touch {s.x} {s.y}"), "release", "frames 2");
+    }
+
+    [Fact]
+    public void Job10_ClaimAndHatchAnEgg()
+    {
+        using var p = Fresh();
+        Inventory.Currencies.Set(C.EggEXP, 500);
+        p.Do("tap Nav_Egg", "frames 90");
+        p.Do("tap ClaimEggButton", "frames 2");
+        Assert.Equal(1, FishTank.instance.GetEggCount());
+        Assert.Equal(Egg.Rarity.Common, FishTank.instance.GetEgg(0).eggRarity);
+        Assert.Equal(0, Inventory.Currencies.Get(C.EggEXP));
+        TapWorld(p, "Podium_0");
+        Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.HatchScreen));
+        p.Do("tap HatchButton", "frames 2");
+        Assert.Contains("UnlockedName=\"Pufferfish\"", p.Do("show"));
+        Assert.Equal(CharacterLockState.Unlocked, CharacterSelect.IsCharacterUnlocked("Pufferfish"));
+        Assert.Equal(0, FishTank.instance.GetEggCount());
+        p.Do("tap UseNowButton");
+        Assert.Equal("Pufferfish", PlayerPrefs.GetString("selectedCharacter"));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void Eggs_TimersPurchasesAndBilling()
+    {
+        using var p = Fresh();
+        PlayerPrefs.SetInt("EggsUnlocked", 2); // the third egg is Rare: 120 minutes
+        Inventory.Currencies.Set(C.EggEXP, 500);
+        p.Do("tap Nav_Egg", "frames 30", "tap ClaimEggButton", "frames 2");
+        var egg = FishTank.instance.GetEgg(0);
+        Assert.Equal(Egg.Rarity.Rare, egg.eggRarity);
+        Assert.InRange((egg.unlockTime - TimeValidator.Instance.GetRealTime()).TotalMinutes, 119, 121);
+        TapWorld(p, "Podium_0");
+        Assert.Contains("tap HatchButton: the button is not interactable", p.Do("tap HatchButton"));
+        // Coins short: no egg; enough: a Common fish; none left of the rarity: a popup.
+        p.Do("tap HatchCloseButton", "tap Nav_Shop", "frames 60", "tap BuyEgg_Common");
+        Assert.Equal(CharacterLockState.Locked, CharacterSelect.IsCharacterUnlocked("Pufferfish"));
+        Inventory.Currencies.Set(C.Coins, 1000);
+        p.Do("tap BuyEgg_Common", "frames 2");
+        Assert.Equal(CharacterLockState.Unlocked, CharacterSelect.IsCharacterUnlocked("Pufferfish"));
+        Assert.Equal(500, Inventory.Currencies.Get(C.Coins));
+        p.Do("tap ClaimCharacterButton", "frames 2", "tap BuyEgg_Common", "frames 2");
+        Assert.Contains("popup: Popup_SingleOption", p.Do("show"));
+        p.Do("tap PopupConfirm", "tap BuyEggIAP_Epic", "frames 5");
+        Assert.Equal(CharacterLockState.Locked, CharacterSelect.IsCharacterUnlocked("Octopus"));
+    }
+
+    [Fact]
+    public void Job11_TankCoinsChestUpgradeAndSkins()
+    {
+        using var p = Fresh();
+        FishTank.instance.GetTankFish(0).ForceLastCollectionTime(TimeValidator.Instance.GetRealTime().AddMinutes(-300));
+        p.Do("tap Nav_FishTank", "frames 90");
+        Assert.Contains("ChestCoins=\"200/200\"", p.Do("show"));
+        Assert.True(FishTank.instance.IsChestFull());
+        p.Do("tap CollectButton", "frames 2", "tap PopupCancel", "frames 2");
+        Assert.Equal(200, Inventory.Currencies.Get(C.Coins));
+        Inventory.Currencies.Set(C.Coins, 240);
+        p.Do("tap UpgradeTankButton");
+        Assert.Equal(0, FishTank.instance.GetTankLevel());
+        Inventory.Currencies.Set(C.Coins, 250);
+        p.Do("tap UpgradeTankButton", "frames 2", "tap TankLevelUpContinue");
+        Assert.Equal(1, FishTank.instance.GetTankLevel());
+        Assert.Equal(0, Inventory.Currencies.Get(C.Coins));
+        Assert.Contains("ok", p.Do("tap PreviewSkin_0"));
+        Assert.Equal("TankSkin_Coral", FishTank.instance.GetCurrentTankStage().name);
+        Inventory.Currencies.Set(C.Coins, 500);
+        p.Do("tap BuySkinButton", "frames 2");
+        Assert.Equal(0, PlayerPrefs.GetInt("ActiveFishTankSkin", -1));
+        Assert.Equal(0, Inventory.Currencies.Get(C.Coins));
+        p.Do("pause");
+        using var again = new Play(p.PrefsFile);
+        Assert.Equal(1, FishTank.instance.GetTankLevel());
+        Assert.Equal("TankSkin_Coral", FishTank.instance.GetCurrentTankStage().name);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void Tank_DoubleAdCrabAndCamera()
+    {
+        using var p = Fresh();
+        FishTank.instance.GetTankFish(0).ForceLastCollectionTime(TimeValidator.Instance.GetRealTime().AddMinutes(-50));
+        p.Do("tap Nav_FishTank", "frames 90", "tap CollectButton", "frames 2", "tap PopupConfirm", "frames 10");
+        Assert.Equal(100, Inventory.Currencies.Get(C.Coins));
+        var cam = FishTank.instance.cam.transform.position;
+        Assert.Equal(GameObject.Find("Cam_Fishtank").transform.position.x, cam.x, 1);
+        p.Do("tap PlayButton", "frames 90");
+        TapWorld(p, "AdCrab");
+        p.Do("tap PopupConfirm", "frames 5");
+        Assert.Equal(150, Inventory.Currencies.Get(C.Coins));
+    }
+
+    [Fact]
+    public void Job12_BuyFoodAndFeedUntilEvolved()
+    {
+        using var p = Fresh();
+        p.Do("tap Nav_Shop", "frames 60");
+        p.Do("tap BuyFood_10", "tap PopupConfirm");
+        Assert.Equal(0, Inventory.Currencies.Get(C.FishFood));
+        Inventory.Currencies.Set(C.Coins, 1000);
+        p.Do("tap BuyFood_100", "frames 2", "tap PopupConfirm", "tap BuyFood_10", "frames 2");
+        Assert.Equal(100, Inventory.Currencies.Get(C.FishFood));
+        Assert.Equal(600, Inventory.Currencies.Get(C.Coins));
+        Assert.Contains("popup: Popup_SingleOption", p.Do("show"));
+        p.Do("tap PopupConfirm", "tap Nav_CharacterSelect", "frames 60");
+        var fish = FishTank.instance.GetTankFish(0);
+        p.Do("tap FeedButton", "frames 2", "tap FeedButton", "frames 60");
+        Assert.Equal(80, Inventory.Currencies.Get(C.FishFood));
+        Assert.True(fish.level > 1);
+        p.Do("pause");
+        using var again = new Play(p.PrefsFile);
+        Assert.Equal(fish.level, FishTank.instance.GetTankFish(0).level);
+        Assert.Equal(80, Inventory.Currencies.Get(C.FishFood));
+        Assert.Empty(Debug.Errors);
+    }
+}
