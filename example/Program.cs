@@ -90,6 +90,7 @@ public class Commands
             var p = Player.instance.transform.position;
             sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "player: level {0}, position ({1:F2}, {2:F2})", Player.instance.Level, p.x, p.y));
         }
+        if (GUI.labels.Count > 0) sb.AppendLine("overlay: " + string.Join(" | ", GUI.labels.Where(l => !string.IsNullOrWhiteSpace(l)).Select(l => l.Replace("\n", " "))));
         var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + "=\"" + t.text.Replace("\n", " ") + "\"");
         sb.AppendLine("texts: " + string.Join("; ", texts));
         var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.IsInteractable()).Select(b => b.name);

@@ -30,7 +30,7 @@ public static partial class Scene
         Set(scroller, "touchGestures", new TouchGestures());
         Set(scroller, "startPanel", PanelID.MainMenu);
         var menu = PanelObj(PanelID.MainMenu).gameObject.AddComponent<MainMenu>();
-        Label("Title", menu.transform, 0, 500, "Fish Frenzy", 800);
+        Label("Title", menu.transform, 0, 500, "Fish", 800);
 
         // The nav bar: one button per page; tapping the current page's button again plays.
         var navPanel = PanelObj(PanelID.MainNav);
