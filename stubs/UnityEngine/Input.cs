@@ -92,7 +92,6 @@ namespace UnityEngine
             foreach (var k in queued) { if (keysHeld.Add(k)) keysDown.Add(k); }
             queued.Clear();
         }
-        internal static void EndFrame() { }
         internal static void Reset() { fingers.Clear(); last.Clear(); current = new Touch[0]; keysDown.Clear(); keysHeld.Clear(); keysUp.Clear(); queued.Clear(); }
     }
 

@@ -284,11 +284,6 @@ namespace UnityEngine
             if (orig - cur > 0f == output > orig) { output = orig; vel = (output - orig) / dt; }
             return output;
         }
-        public static float PerlinNoise(float x, float y)
-        {
-            float v = Sin(x * 12.9898f + y * 78.233f) * 43758.5453f;
-            return 0.5f + 0.5f * Sin(x * 1.7f + Cos(y * 1.3f)) * 0.5f + (v - Floor(v)) * 0.0f;
-        }
         public static bool IsPowerOfTwo(int v) { return v > 0 && (v & (v - 1)) == 0; }
     }
 
@@ -482,6 +477,5 @@ namespace UnityEngine
         public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
         public static Vector3 onUnitSphere { get { return insideUnitSphere.normalized; } }
         public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
-        public static Color ColorHSV() { return new Color(value, value, value); }
     }
 }

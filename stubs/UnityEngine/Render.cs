@@ -175,7 +175,7 @@ namespace UnityEngine
         public EmissionModule emission;
         bool playing, paused;
         float startedAt;
-        public ParticleSystem() { main = new MainModule(this); emission = new EmissionModule(); }
+        public ParticleSystem() { main = new MainModule(); emission = new EmissionModule(); }
         public bool isPlaying { get { return playing && !paused && (main.loop || Time.time - startedAt < main.duration + main.startLifetime.constant); } }
         public bool isPaused { get { return paused; } }
         public bool isStopped { get { return !playing || !main.loop && !paused && Time.time - startedAt >= main.duration + main.startLifetime.constant; } }
@@ -211,8 +211,7 @@ namespace UnityEngine
         [Serializable]
         public class MainModule
         {
-            internal MainModule(ParticleSystem ps) { }
-            MainModule() { }
+            internal MainModule() { }
             public bool playOnAwake = true, loop;
             public float duration = 1f;
             public MinMaxCurve startLifetime = 1f, startSize = 1f, startSpeed = 1f;
