@@ -18,6 +18,7 @@ public class Play : IDisposable
     {
         PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
         PlayerPrefs.FilePath = PrefsFile;
+        UnityEngine.Random.InitState(1); // the same rolls every run: enemy kinds and spawns are random
         Scene.Load();
         commands = new Commands(Output);
     }
