@@ -275,7 +275,8 @@ public class Player : Entity {
 
     private void StartBoost()
     {
-        
+        if (currentState == PlayerStates.InWater && currentBoostTime >= (totalBoostTime - Mathf.Epsilon))
+            currentState = PlayerStates.Boosting;
     }
 
     private void StopBoost()
