@@ -40,7 +40,7 @@ public static partial class Scene
     static GoldFish roundGoldFish;
     static SeaMine roundMine;
 
-    /// <summary>A kit prefab for a stage: enemy and gold fish spawners, a coin, a mine, an obstacle and a current.</summary>
+    /// <summary>A kit prefab for a stage: sixteen enemy spawners, a gold fish spawner, a coin, a mine, an obstacle and a current.</summary>
     static Kit RoundKit(string name, int[] levels, int[] percents, bool start)
     {
         var kit = Prefab(name).AddComponent<Kit>();
@@ -54,9 +54,8 @@ public static partial class Scene
         }
         Set(kit, "spawnSetup", setup);
         var t = kit.transform;
-        float d = start ? 7 : 9;
-        foreach (var p in new[] { new Vector2(d, d), new Vector2(-d, d), new Vector2(d, -d), new Vector2(-d, -d) })
-            Obj("EnemySpawner", t, typeof(EnemySpawner)).transform.localPosition = p;
+        for (int i = 0; i < 16; i++) // one every 10 units, so that a fish steering at smaller fish finds enough of them
+            Obj("EnemySpawner", t, typeof(EnemySpawner)).transform.localPosition = new Vector2(-15 + 10 * (i % 4), -15 + 10 * (i / 4));
         var gold = Obj("GoldFishSpawner", t).AddComponent<GoldFishSpawner>();
         gold.transform.localPosition = new Vector2(0, -8);
         Set(gold, "spawnChance", 30); Set(gold, "prefab", roundGoldFish.gameObject);
@@ -134,7 +133,7 @@ public static partial class Scene
         var pt = player.transform;
         Set(player, "acceleration", 4f); Set(player, "moveSpeed", RoundCurve(0, 5, 17, 12));
         Set(player, "stoppingSpeed", 1f); Set(player, "gravity", 10f); player.maxHealth = 100;
-        Set(player, "fishValue", RoundCurve(0, 10)); Set(player, "healthDepletionRate", RoundCurve(0, 2, 17, 4));
+        Set(player, "fishValue", RoundCurve(0, 25, 17, 50)); Set(player, "healthDepletionRate", RoundCurve(0, 2, 17, 4));
         Set(player, "healthDepletionOverTimeMult", RoundCurve(0, 1)); Set(player, "healthDepletionLevelUpDelay", 2f);
         Set(player, "rotator", Obj("Rotator", pt).transform);
         Set(player, "aboveWaterSplashPFX", RoundFX("SplashPFX")); Set(player, "deathPFX", RoundFX("DeathPFX"));
@@ -157,8 +156,8 @@ public static partial class Scene
         var cam = MainCamera.gameObject.AddComponent<CameraController>();
         Set(cam, "camZoomSpeed", 4f); Set(cam, "camMoveSpeed", RoundCurve(0, 50));
 
-        // HUD: the screen's widgets on the Game panel; its controller awake from the start, as the fish reads it
-        var hud = Add<HUD>("HUD", Canvas);
+        // HUD: on the Game panel, which is active at load (the fish reads HUD.instance) and switched off after it
+        var hud = Add<HUD>("HUD", game);
         var pause = Btn("PauseButton", game, 440, 860, () => hud.Pause(), 140, 140);
         pause.gameObject.AddComponent<BackButton>();
         var bar = Img("XPBar", game, 0, 860, 500, 40); bar.type = Image.Type.Filled;
