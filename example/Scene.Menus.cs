@@ -21,7 +21,7 @@ public static partial class Scene
     {
         Canvas.gameObject.AddComponent<CharacterArtLoader>();
         foreach (var id in System.Enum.GetValues(typeof(PanelID)))
-            PanelObj((PanelID)id).gameObject.SetActive((PanelID)id == PanelID.FTUE || (PanelID)id == PanelID.MainNav || (PanelID)id == PanelID.Currency || System.Array.IndexOf(ScrollPages, id) >= 0);
+            PanelObj((PanelID)id).gameObject.SetActive((PanelID)id == PanelID.FTUE || (PanelID)id == PanelID.Game || (PanelID)id == PanelID.MainNav || (PanelID)id == PanelID.Currency || System.Array.IndexOf(ScrollPages, id) >= 0);
 
         // The scroller: every page a panel, swiped by TouchGestures, starting on the menu.
         var scroller = Add<ScreenScroller>("ScreenScroller", Canvas);
