@@ -43,7 +43,7 @@ public static partial class Scene
         Set(rateUs, "playthroughsBeforeFirstShowing", 3);
         Set(rateUs, "hoursAfterPressingLater", 48);
         var rateNotifier = rateUs.gameObject.AddComponent<RateUsNotifier>();
-        canvas.AddComponent<QuitGame>();
+        PanelObj(PanelID.MainMenu).gameObject.AddComponent<QuitGame>(); // the back key quits from the menu
 
         // One container per popup id, each with its title, message, image and confirm/cancel buttons.
         var popups = PanelObj(PanelID.Popups);
