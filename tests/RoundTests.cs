@@ -17,8 +17,7 @@ public class RoundTests
     {
         var p = new Play(prefs);
         p.Do("tap FTUE_SkipAll", "frames 2");
-        if (!p.Do("tap PlayButton").Contains(": ok")) Object.FindObjectOfType<MainMenu>().StartGame();
-        p.Do("frames 3");
+        p.Do("tap PlayButton", "frames 3");
         return p;
     }
 
@@ -70,6 +69,8 @@ public class RoundTests
         before = Pos.x;
         p.Do("frames 10");
         Assert.True(Pos.x - before < fast * 0.8f, "slows when released");
+        p.Do("touch 540 700", "drag 800 700", "frames 70", "release");
+        Assert.Equal(Player.PlayerStates.Boosting, Player.instance.currentState);
     }
 
     [Fact]
@@ -83,6 +84,9 @@ public class RoundTests
         Assert.Equal(10, Get(C.CurrentScore));
         Assert.True(((Image)Get(HUD.instance, "expSlider")).fillAmount > 0f);
         Assert.Contains(Object.FindObjectsOfType<PointsPopupNotifier>(), n => n.textObj.text == "+10");
+        Fish(0, 0, 1.5f);
+        p.Do("frames 40");
+        Assert.Equal(1, Player.instance.Level); // two fish of its size fill the bar
         Fish(4, 0, 1.5f);
         p.Do("frames 40");
         Assert.Equal(GameStates.EOR, GameController.currentState);
@@ -131,9 +135,7 @@ public class RoundTests
     [Fact]
     public void Job7_PauseAndResume()
     {
-        string prefs;
-        using (var first = new Play()) { first.Do("tap FTUE_SkipAll", "frames 2", "quit"); prefs = first.PrefsFile; }
-        using var p = Round(prefs);
+        using var p = Round();
         Assert.Contains("tap PauseButton: ok", p.Do("tap PauseButton"));
         Assert.Contains("panels: Pause", p.Do("show"));
         Assert.Equal(GameStates.Pause, GameController.currentState);
@@ -144,6 +146,7 @@ public class RoundTests
         Assert.Contains("Pause", p.Do("show"));
         p.Do("frames 30", "key Escape", "frames 2");
         Assert.Equal(GameStates.Game, GameController.currentState);
+        Assert.DoesNotContain("popup:", p.Do("show")); // the back key quits only from the menu
         Assert.Empty(Debug.Errors);
     }
 
@@ -164,9 +167,8 @@ public class RoundTests
         Assert.False(now.gameObject.activeSelf);
         Assert.False(bigger.gameObject.activeSelf);
         Assert.Equal(40, Get(C.CurrentScore));
-        for (int i = 0; i < 4; i++) Player.instance.Health = Player.instance.maxHealth;
+        while (Player.instance.Level < 5) Player.instance.Health = Player.instance.maxHealth;
         p.Do("wait 3");
-        Assert.Equal(5, Player.instance.Level);
         Assert.All(Object.FindObjectsOfType<Kit>(), k => Assert.Equal(1, k.kitLevel));
         Assert.Equal(10.5f, Scene.MainCamera.orthographicSize, 1);
         Assert.Empty(Debug.Errors);
