@@ -87,6 +87,7 @@ public static partial class Scene
         flash.color = new Color(1, 1, 1, 0);
         flash.gameObject.AddComponent<Animator>();
         flash.gameObject.AddComponent<WhiteFlash>();
+        Set(UnityEngine.Object.FindObjectOfType<IntroSequence>(), "flashState", "IntroFlash");
 
         // ambient bubbles that hold still for a while after they start
         var bubbles = Add<ParticleSystem>("AmbientBubbles", null);

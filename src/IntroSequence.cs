@@ -1,6 +1,6 @@
 /*
- * The short sequence that opens each round: Init shows the intro objects and plays the intro
- * animation from its start, then hides them again after introDuration seconds.
+ * The short sequence that opens each round: Init shows the intro objects, plays the intro
+ * animation from its start and the screen flash, then hides them again after introDuration seconds.
  */
 using UnityEngine;
 
@@ -11,6 +11,7 @@ public class IntroSequence : MonoBehaviour
     [SerializeField] private GameObject introRoot;
     [SerializeField] private Animator introAnimator;
     [SerializeField] private string introState = "Intro";
+    [SerializeField] private string flashState;
     [SerializeField] private float introDuration = 1.5f;
 
     private void Awake()
@@ -24,6 +25,7 @@ public class IntroSequence : MonoBehaviour
         introRoot.SetActive(true);
         if (introAnimator != null)
             introAnimator.Play(introState, 0, 0f);
+        WhiteFlash.instance.PlayFlashAnim(flashState);
         Invoke("Finish", introDuration);
     }
 

@@ -75,6 +75,7 @@ public class AroundTests
         var kits = (List<BackgroundKit[]>)Scene.Get(bg, "backgroundkits");
         var rest = cam.transform.localPosition;
         Assert.Equal(6f, cam.orthographicSize);
+        Assert.Equal("IntroFlash", WhiteFlash.instance.GetComponent<Animator>().currentState);
         p.Do("touch 540 700", "drag 1000 700", "wait 5");
         Assert.True(player.transform.position.x > 20, "swam into the next tile");
         Assert.Equal(1, kits[0][4].location.x);
