@@ -75,7 +75,7 @@ public class Commands
         return "tap " + name + ": ok";
     }
 
-    /// <summary>What the screen shows: state, panels, texts, popups, currencies and the player.</summary>
+    /// <summary>What the screen shows: state, panels, texts, popups, currencies, the player, sound, the camera and the fish in view.</summary>
     public static string Show()
     {
         var sb = new System.Text.StringBuilder();
@@ -90,6 +90,11 @@ public class Commands
             var p = Player.instance.transform.position;
             sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "player: level {0}, position ({1:F2}, {2:F2})", Player.instance.Level, p.x, p.y));
         }
+        sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "audio: {0}; Music volume {1}", string.Join(", ", AudioController.PlayingAudioIDs), AudioController.GetCategoryVolume("Music")));
+        var cam = Camera.main;
+        sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "camera: size {0:F2}", cam.orthographicSize));
+        var fish = UnityEngine.Object.FindObjectsOfType<Enemy>().Select(e => (e, v: cam.WorldToViewportPoint(e.transform.position))).Where(f => f.v.x >= 0 && f.v.x <= 1 && f.v.y >= 0 && f.v.y <= 1);
+        sb.AppendLine("fish: " + string.Join("; ", fish.Select(f => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} level {1} ({2:F2}, {3:F2})", f.e.name, f.e.LevelRequirement, f.e.transform.position.x, f.e.transform.position.y))));
         if (GUI.labels.Count > 0) sb.AppendLine("overlay: " + string.Join(" | ", GUI.labels.Where(l => !string.IsNullOrWhiteSpace(l)).Select(l => l.Replace("\n", " "))));
         var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + "=\"" + t.text.Replace("\n", " ") + "\"");
         sb.AppendLine("texts: " + string.Join("; ", texts));
