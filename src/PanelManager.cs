@@ -126,7 +126,8 @@ public class PanelManager
     }
 
     /// <summary>
-    /// Turns off every other screen and turns these on; the first becomes the current screen.
+    /// Turns off every other screen and turns these on; the first becomes the current screen. The
+    /// Popups screen is left as it is: only PopupWindowUI shows and hides it.
     /// </summary>
     public void EnableOnlyScreens(params PanelID[] ids)
     {
@@ -135,7 +136,7 @@ public class PanelManager
         FindPanels();
         foreach (KeyValuePair<PanelID, List<Panel>> pair in panels)
         {
-            if (System.Array.IndexOf(ids, pair.Key) < 0)
+            if (pair.Key != PanelID.Popups && System.Array.IndexOf(ids, pair.Key) < 0)
             {
                 for (int i = 0; i < pair.Value.Count; i++) pair.Value[i].gameObject.SetActive(false);
             }

@@ -226,10 +226,15 @@ public class PopupTests
         using var p = Start();
         Assert.Contains("FPPButton: the button is not showing", p.Do("tap FPPButton"));
         PlayerPrefs.SetInt("RoundsPlayed", 3);
-        GameController.ResetGame();
-        p.Do("frames 1");
+        p.Do("tap PlayButton", "frames 1");
         Assert.Equal("FirstPurchasePackage", Showing());
+        Assert.Contains("panels: Game, Popups", p.Do("show"));
+        p.Do("tap PopupCancel");
+        Assert.Equal("", Showing());
+        p.Do("wait 40", "wait 3", "tap MenuButton");
         Assert.StartsWith("47 : 59", Txt("Timer").text);
+        p.Do("tap FPPButton");
+        Assert.Equal("FirstPurchasePackage", Showing());
         p.Do("tap PopupConfirm");
         Assert.Equal("SingleOption", Showing());
         Assert.True(FirstPurchasePackage.instance.isActiveAndEnabled);
