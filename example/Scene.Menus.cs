@@ -50,7 +50,9 @@ public static partial class Scene
             var cam = b.gameObject.AddComponent<TriggerFishtankCamera>();
             cam.cameraPosition = pageCameras[i];
             b.onClick.AddListener(cam.TriggerCameraPosition);
-            Label("Label", b.transform, 0, 0, id == PanelID.MainMenu ? "Play" : id.ToString(), 200);
+            var text = id == PanelID.MainMenu ? "Play" : id == PanelID.Egg ? "Eggs" : id == PanelID.FishTank ? "Fish Tank" : id.ToString();
+            if (id == PanelID.CharacterSelect) Label("Label", b.transform, 0, 0, text, 200);
+            else LocLabel("Label", b.transform, 0, 0, text, 200);
             if (id == PanelID.FishTank || id == PanelID.Egg)
             {
                 var name = id == PanelID.FishTank ? "FishTank" : "HatchScreen";
@@ -124,7 +126,7 @@ public static partial class Scene
         Set(cs, "tickTrans", Img("Tick", page, 0, 0, 60, 60).rectTransform);
         Set(cs, "selectButton", select); Set(cs, "selectedButton", T("Selected", 0, -150, "Selected").gameObject);
         Set(cs, "buyCashButton", buyCash); Set(cs, "buyCashText", buyCash.GetComponentInChildren<Text>());
-        Set(cs, "numLevelText", T("FishLevel", 0, 540)); Set(cs, "maxLevelLabel", T("MaxLevel", 0, 540, "MAX LEVEL").gameObject);
+        Set(cs, "numLevelText", T("FishLevel", 0, 540)); Set(cs, "maxLevelLabel", LocLabel("MaxLevel", page, 0, 540, "MAX LEVEL").gameObject);
         Set(cs, "abilityAnimators", abilities); Set(cs, "levelUpAbilityIcon", levelUpIcon);
         Set(cs, "levelUpAbilityTitle", Label("AbilityTitle", overlay, 0, -200, ""));
         var cannot = B("CannotAffordButton", 200, -450, shop);

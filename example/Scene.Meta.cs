@@ -111,7 +111,7 @@ public static partial class Scene
             {
                 name = i == 0 ? "Coral" : "Wreck", isAvailableForPurchase = true, cost = 500 * (i + 1),
                 purchaseButton = Btn("BuySkin_" + i, tp, x, -720, () => tui.ToggleSkin(k), 200).gameObject,
-                ownedButton = Label("OwnedSkin_" + i, tp, x, -720, "Owned", 200).gameObject,
+                ownedButton = LocLabel("OwnedSkin_" + i, tp, x, -720, "Owned", 200).gameObject,
                 equipButton = Btn("EquipSkin_" + i, tp, x, -840, () => tui.ToggleSkin(k), 200).gameObject,
                 unequipButton = Btn("UnequipSkin_" + i, tp, x, -840, () => tui.ToggleSkin(k), 200).gameObject,
                 nameReferences = new[] { Label("SkinName_" + i, tp, x, -500, "", 200) },
@@ -132,7 +132,7 @@ public static partial class Scene
         var claim = Btn("ClaimEggButton", ep, 0, -300, eggs.UnlockNewEgg, 300);
         FtueTarget(claim, FTUEManager.FTUEButtons.ClaimEgg);
         var bar = UI("EggBar", ep, 0, -300, 600, 60);
-        Set(eggs, "subtitleText", Label("EggSubtitle", ep, 0, 700, "Eggs"));
+        Set(eggs, "subtitleText", LocLabel("EggSubtitle", ep, 0, 700, "Eggs"));
         Set(eggs, "eggBarFill", bar.gameObject.AddComponent<Slider>()); Set(eggs, "eggBarText", Label("EggBarText", bar, 0, 0, ""));
         Set(eggs, "claimButton", claim.gameObject); Set(eggs, "progressBar", bar.gameObject);
         Set(eggs, "infoPanel", Label("EggInfo", ep, 0, 500, "Hatch eggs to find new fish!", 800).gameObject);

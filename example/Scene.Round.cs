@@ -192,7 +192,7 @@ public static partial class Scene
         var pausePanel = PanelObj(PanelID.Pause);
         var settings = pausePanel.gameObject.AddComponent<Settings>();
         var states = pausePanel.gameObject.AddComponent<GameStateNotifier>();
-        Label("PausedText", pausePanel, 0, 300, "Paused", 400);
+        LocLabel("PausedText", pausePanel, 0, 300, "Paused", 400);
         var resume = Btn("ResumeButton", pausePanel, 0, 0, () => settings.BackButton(), 400, 160);
         resume.onClick.AddListener(() => states.SetGameState((int)GameStates.Game));
         resume.gameObject.AddComponent<BackButton>();

@@ -66,7 +66,9 @@ public class PopupTests
         p.Do("tap Language_Japanese");
         Assert.Equal("日本語", Txt("LanguageName").text);
         Assert.Equal("ExtraSupport", Txt("SettingsTitle").font.name);
-        p.Do("tap LanguagePrevious", "quit");
+        p.Do("tap LanguagePrevious");
+        Assert.Contains("Label=\"Tienda\"; Label=\"CharacterSelect\"; Label=\"Jugar\"; Label=\"Huevos\"; Label=\"Pecera\"", p.Do("show"));
+        p.Do("quit");
         using var again = Start(p.PrefsFile);
         Assert.Equal(LocManager.Languages.Spanish, LocManager.Instance.CurrentLanguage);
         Assert.Empty(Debug.Errors);
