@@ -145,11 +145,11 @@ public static partial class Scene
         var link = Btn("WebsiteButton", settings, 200, -450, null, 300);
         var url = link.gameObject.AddComponent<LocalisedURLOpener>();
         url.defaultUrlToOpen = "https://play.google.com/store/apps/details?id=" + Application.identifier;
-        url.englishText = "Website";
+        url.englishText = "https://en.promo.example";
         link.onClick.AddListener(url.OpenURL);
         var logo = Img("SettingsLogo", settings, 0, -650, 300, 150).gameObject.AddComponent<LocalisedImageSwitch>();
         logo.imageToSwitch = logo.GetComponent<Image>();
-        logo.englishText = "Logo";
+        logo.englishText = "Localisation/Logo_en";
         Btn("LeaderboardsButton", settings, -200, -800, () => Leaderboards.instance.ShowLeaderboards(), 300);
         Btn("AchievementsButton", settings, 200, -800, () => Leaderboards.instance.ShowAchievements(), 300);
 

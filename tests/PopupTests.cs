@@ -66,6 +66,10 @@ public class PopupTests
         p.Do("tap Language_Japanese");
         Assert.Equal("日本語", Txt("LanguageName").text);
         Assert.Equal("ExtraSupport", Txt("SettingsTitle").font.name);
+        Application.OpenedURLs.Clear();
+        p.Do("tap WebsiteButton");
+        Assert.Equal(new[] { "https://ja.promo.example" }, Application.OpenedURLs);
+        Assert.Equal("Logo_ja", UnityEngine.Object.FindObjectOfType<LocalisedImageSwitch>().imageToSwitch.overrideSprite.name);
         p.Do("tap LanguagePrevious");
         Assert.Contains("Label=\"Tienda\"; Label=\"CharacterSelect\"; Label=\"Jugar\"; Label=\"Huevos\"; Label=\"Pecera\"", p.Do("show"));
         p.Do("quit");
