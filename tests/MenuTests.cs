@@ -47,6 +47,16 @@ public class MenuTests
     }
 
     [Fact]
+    public void Screens_TouchesReachOnlyThePageOnScreen()
+    {
+        using var p = Fresh();
+        // Character Select's AbilityInfo_1 lies under (540, 340) while its page is on the screen, and only then.
+        Assert.DoesNotContain("Health Boost", p.Do("touch 540 340", "release", "frames 2", "show"));
+        p.Do("tap Nav_CharacterSelect", "frames 90");
+        Assert.Contains("Health Boost", p.Do("touch 540 340", "release", "frames 2", "show"));
+    }
+
+    [Fact]
     public void Job9_CharacterSelect_AdsUnlockAndSelect()
     {
         using var p = Fresh();

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Transform and RectTransform: the hierarchy with local and world
-// position, rotation and scale.
+// position, rotation and scale; a RectTransform's rect follows its anchors in its parent's rect.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -150,13 +150,32 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+        Vector2 min = new Vector2(0.5f, 0.5f), max = new Vector2(0.5f, 0.5f);
+        /// <summary>The anchors, as fractions of the parent's rect; moving them keeps anchoredPosition and sizeDelta, so the rect moves with them.</summary>
+        public Vector2 anchorMin { get { return min; } set { var a = anchoredPosition; min = value; anchoredPosition = a; } }
+        public Vector2 anchorMax { get { return max; } set { var a = anchoredPosition; max = value; anchoredPosition = a; } }
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+        /// <summary>The pivot's place from the anchors' point in the parent's rect (between the anchors, as the pivot divides the rect).</summary>
+        public Vector2 anchoredPosition { get { return (Vector2)localPosition - AnchorPoint(); } set { var p = AnchorPoint() + value; localPosition = new Vector3(p.x, p.y, localPosition.z); } }
+        public Vector3 anchoredPosition3D { get { var a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); } set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); } }
+        Vector2 AnchorPoint()
+        {
+            if (!(parentT is RectTransform p)) return Vector2.zero;
+            var r = p.rect;
+            return r.min + Vector2.Scale(r.size, min + Vector2.Scale(max - min, pivot));
+        }
         public Vector2 offsetMin { get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); } set { } }
         public Vector2 offsetMax { get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); } set { } }
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+        /// <summary>sizeDelta plus the span between the anchors in the parent's rect, around the pivot.</summary>
+        public Rect rect
+        {
+            get
+            {
+                var size = parentT is RectTransform p ? sizeDelta + Vector2.Scale(p.rect.size, max - min) : sizeDelta;
+                return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
+            }
+        }
         public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
         public void GetWorldCorners(Vector3[] corners)
         {
