@@ -93,6 +93,15 @@ public class MenuTests
     }
 
     [Fact]
+    public void CharacterSelect_CarouselFlickKeepsThePage()
+    {
+        using var p = Fresh();
+        var o = p.Do("tap Nav_CharacterSelect", "frames 90", "touch 900 1260", "drag 600 1260", "drag 300 1260", "release", "frames 90", "show");
+        Assert.DoesNotContain("CharacterName=\"Clownfish\"", o);
+        Assert.Equal(PanelID.CharacterSelect, ScreenScroller.Instance.GetCurrentPanel());
+    }
+
+    [Fact]
     public void Job13_TutorialChapterSavedResumedAndSkipped()
     {
         using var p = Fresh(false);
