@@ -53,7 +53,6 @@ public static partial class Scene
             { ID.RateUsPrompt, new[] { "Rate Us", "Would you rate the game in the store?", "Rate Us", "Later" } },
             { ID.DoubleChestCoins, new[] { "Collect", "x0", "Watch an ad for double coins", "Collect" } },
             { ID.FirstPurchasePackage, new[] { "Shop", "Remove Ads and get a mega chest and a mega tin", "Buy", "Cancel" } },
-            { ID.WaitingIcon, new[] { "", "Checking the time...", "Okay!", "Cancel" } },
             { ID.SpookyUpdate1, new[] { "Spooky", "Spooky fish have arrived!", "Okay!", "Cancel" } },
             { ID.SpookyUpdate2, new[] { "Spooky", "Hatch a spooky egg to find them!", "Okay!", "Cancel" } },
             { ID.CrossPromo, new[] { "", "", "", "Cancel" } },

@@ -54,7 +54,7 @@ public class FirstPurchasePackage : MonoBehaviour
     {
         instance = this;
         GameController.ResetGame += RoundEnd;
-        TimeValidator.Instance.TimeBasedAction(() => this.gameObject.SetActive(this.ShouldBeEnabled()), false);
+        this.gameObject.SetActive(this.ShouldBeEnabled());
     }
 
     #endregion
