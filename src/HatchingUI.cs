@@ -1,6 +1,6 @@
 /*
  * The hatch screen for one egg. Init shows the egg of its rarity and, every frame, the time left
- * until it can hatch; the hatch button works once that time has come (by the validated clock). A
+ * until it can hatch; the hatch button works once that time has come (by the device clock). A
  * rewarded ad takes minutesRemovedForWatchingAd minutes off the wait. Hatching unlocks a random
  * locked fish of the egg's rarity (or of the rarity with most left when that one is used up),
  * takes the egg out of the tank and shows the fish on the unlock screen.
@@ -51,8 +51,7 @@ public class HatchingUI : MonoBehaviour
 
     private static bool IsReady(Egg egg)
     {
-        DateTime now = TimeValidator.Instance.GetRealTime();
-        return egg != null && now != DateTime.MinValue && egg.unlockTime <= now;
+        return egg != null && egg.unlockTime <= TimeValidator.Instance.GetRealTime();
     }
 
     private void Update()
@@ -66,10 +65,9 @@ public class HatchingUI : MonoBehaviour
         hatchButton.interactable = ready;
         speedUpAdButton.gameObject.SetActive(currentEgg != null && !ready);
 
-        DateTime now = TimeValidator.Instance.GetRealTime();
         TimeSpan left = TimeSpan.Zero;
-        if (currentEgg != null && !ready && now != DateTime.MinValue)
-            left = currentEgg.unlockTime - now;
+        if (currentEgg != null && !ready)
+            left = currentEgg.unlockTime - TimeValidator.Instance.GetRealTime();
         timerText.text = string.Format("{0:00}:{1:00}:{2:00}", (int)left.TotalHours, left.Minutes, left.Seconds);
     }
 
