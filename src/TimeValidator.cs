@@ -7,16 +7,7 @@ using UnityEngine;
 
 public class TimeValidator
 {
-    static TimeValidator instance;
-
-    public static TimeValidator Instance
-    {
-        get
-        {
-            if (instance == null) instance = new TimeValidator();
-            return instance;
-        }
-    }
+    public static readonly TimeValidator Instance = new TimeValidator();
 
     public DateTime GetRealTime()
     {
