@@ -47,9 +47,9 @@ public class AroundTests
         CultureInfo.CurrentCulture = new CultureInfo("en-GB");
         try
         {
-            string prefs;
-            using (var first = new Play()) { first.Do("tap FTUE_SkipAll", "frames 2", "quit"); prefs = first.PrefsFile; }
-            using var p = new Play(prefs);
+            using var first = new Play();
+            first.Do("tap FTUE_SkipAll", "frames 2", "quit");
+            using var p = new Play(first.PrefsFile);
             Assert.Contains($"VersionNumber=\"v{CurrentBundleVersion.Version} ({CurrentBundleVersion.BuildDate})\"", p.Do("show"));
             Assert.Equal("GB", PlayerPrefs.GetString("Region"));
             Assert.Equal("https://uk.promo.example/movie", Region.instance.visitWebsiteString);

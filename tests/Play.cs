@@ -12,10 +12,12 @@ public class Play : IDisposable
     public readonly StringWriter Output = new StringWriter();
     readonly Commands commands;
     public readonly string PrefsFile;
+    readonly bool ownPrefsFile;
 
     /// <summary>Starts the game; with a prefs file, carries its saved progress on.</summary>
     public Play(string prefsFile = null)
     {
+        ownPrefsFile = prefsFile == null;
         PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
         PlayerPrefs.FilePath = PrefsFile;
         UnityEngine.Random.InitState(1); // the same rolls every run: enemy kinds and spawns are random
@@ -31,5 +33,6 @@ public class Play : IDisposable
         return Output.ToString().Substring(start);
     }
 
-    public void Dispose() { }
+    /// <summary>Deletes the prefs file this start made; one handed in stays.</summary>
+    public void Dispose() { if (ownPrefsFile) File.Delete(PrefsFile); }
 }

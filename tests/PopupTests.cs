@@ -75,12 +75,13 @@ public class PopupTests
     [Fact]
     public void Job16_SignInFailsOnceThenIsSkipped()
     {
-        string prefs = null;
-        var first = Logs(() => { using var p = Start(); prefs = p.PrefsFile; p.Do("quit"); });
+        Play start = null;
+        var first = Logs(() => { start = Start(); start.Do("quit"); });
+        using var _ = start;
         Assert.Contains(first, l => l.StartsWith("Failed to authenticate"));
         var second = Logs(() =>
         {
-            using var p = Start(prefs);
+            using var p = Start(start.PrefsFile);
             p.Do("tap SettingsButton", "tap LeaderboardsButton", "tap AchievementsButton");
             Leaderboards.instance.PostScore(120);
         });

@@ -131,9 +131,9 @@ public class RoundTests
     [Fact]
     public void Job7_PauseAndResume()
     {
-        string prefs;
-        using (var first = new Play()) { first.Do("tap FTUE_SkipAll", "frames 2", "quit"); prefs = first.PrefsFile; }
-        using var p = Round(prefs);
+        using var first = new Play();
+        first.Do("tap FTUE_SkipAll", "frames 2", "quit");
+        using var p = Round(first.PrefsFile);
         Assert.Contains("tap PauseButton: ok", p.Do("tap PauseButton"));
         Assert.Contains("panels: Pause", p.Do("show"));
         Assert.Equal(GameStates.Pause, GameController.currentState);
