@@ -16,7 +16,7 @@ public class RoundTests
     static Play Round(string prefs = null)
     {
         var p = new Play(prefs);
-        p.Do("tap FTUE_SkipAll", "frames 2");
+        p.Do("tap FTUE_SkipAll", "tap PopupConfirm", "frames 2");
         p.Do("tap PlayButton", "frames 3");
         return p;
     }
@@ -41,7 +41,7 @@ public class RoundTests
     public void Job1_PlayButtonStartsARound()
     {
         using var p = new Play();
-        p.Do("tap FTUE_SkipAll", "frames 2");
+        p.Do("tap FTUE_SkipAll", "tap PopupConfirm", "frames 2");
         Assert.Contains("tap PlayButton: ok", p.Do("tap PlayButton"));
         var show = p.Do("frames 3", "show");
         Assert.Contains("state: Game", show);
