@@ -38,11 +38,15 @@ public static partial class Scene
         Set(tank, "movementSpeed", 0.01f);
         Set(tank, "fishContainer", Obj("Fish", tank.transform).transform);
         var locators = Obj("CameraLocators", tank.transform).transform;
+        Vector2 Podium(int i) => new Vector2(-3 + 6 * i, -2);
         foreach (CameraPositions p in System.Enum.GetValues(typeof(CameraPositions)))
         {
             var l = Add<CameraLocator>("Cam_" + p, locators);
-            l.positionID = p; l.orthoSize = p == CameraPositions.Fishtank ? 8 : 5;
-            l.transform.localPosition = new Vector3(((int)p - 4) * 4, 0, -10);
+            l.positionID = p; l.orthoSize = p == CameraPositions.Fishtank || p == CameraPositions.Eggs ? 8 : 5;
+            // The egg page looks at both podiums from a little above, a hatching egg's camera at its own.
+            l.transform.localPosition = p == CameraPositions.Eggs ? new Vector3(0, Podium(0).y + 1, -10)
+                : p == CameraPositions.EggA || p == CameraPositions.EggB ? (Vector3)Podium(p - CameraPositions.EggA) + new Vector3(0, 0, -10)
+                : new Vector3(((int)p - 4) * 4, 0, -10);
         }
         Set(tank, "cameraLocatorContainer", locators);
         Set(tank, "swimmingRect", new Rect(-8, -4, 16, 8));
@@ -69,7 +73,7 @@ public static partial class Scene
             var podiums = new FishPodium[2];
             for (int i = 0; i < 2; i++)
             {
-                var p = podiums[i] = WorldButton("Podium_" + i, s.transform, new Vector2(-3 + 6 * i, -2), null, "OnClick", ((int)(i == 0 ? CameraPositions.EggA : CameraPositions.EggB)).ToString()).gameObject.AddComponent<FishPodium>();
+                var p = podiums[i] = WorldButton("Podium_" + i, s.transform, Podium(i), null, "OnClick", ((int)(i == 0 ? CameraPositions.EggA : CameraPositions.EggB)).ToString()).gameObject.AddComponent<FishPodium>();
                 ((UnityEvent)Get(p.GetComponent<Collider2DButton>(), "OnClick")).persistentCalls[0].target = p;
                 p.eggLocator = Obj("EggLocator", p.transform).transform;
             }

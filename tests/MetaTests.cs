@@ -13,10 +13,12 @@ public class MetaTests
         return p;
     }
 
-    /// <summary>A touch on a world object of the tank, through the tank camera.</summary>
+    /// <summary>A touch on a world object of the tank, through the tank camera; it must be on the screen.</summary>
     static string TapWorld(Play p, string name)
     {
         var s = FishTank.instance.cam.WorldToScreenPoint(GameObject.Find(name).transform.position);
+        Assert.InRange(s.x, 0, Screen.width);
+        Assert.InRange(s.y, 0, Screen.height);
         return p.Do(FormattableString.Invariant($"touch {s.x} {s.y}"), "release", "frames 2");
     }
 
