@@ -60,6 +60,7 @@ public static partial class Scene
         tank.adCrab = WorldButton("AdCrab", tank.transform, new Vector2(6, -3.5f), tank, "CollectAdCrab").gameObject;
         tank.adCrabCollider = tank.adCrab.GetComponent<BoxCollider2D>();
         tank.coinsFromAdCrab = 50;
+        tank.preFTUECoins = 100;
 
         // Tank stages: one per tank level and one per skin, each with its chest and two egg podiums.
         TankStage Stage(string name)

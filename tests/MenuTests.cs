@@ -107,6 +107,9 @@ public class MenuTests
             Assert.DoesNotContain("Welcome!", third.Do("show"));
             Assert.False(FTUEManager.instance.IsScreenBeingShown());
             Assert.False(FTUEManager.instance.IsFTUECompleted);
+            // The tank chapter's collect step gives coins before the fish have earned any.
+            third.Do("tap Nav_FishTank", "frames 90", "tap PopupConfirm", "tap CollectButton", "frames 2", "tap PopupCancel");
+            Assert.Equal(100, Inventory.Currencies.Get(Inventory.CurrencyTypes.Coins));
         }
         using var skip = Fresh(false);
         skip.Do("tap FTUE_SkipAll");
