@@ -99,7 +99,7 @@ public static partial class Scene
         var upgrade = UI("UpgradePanel", tp, 0, 300, 1000, 600);
         var unlock = Btn("UpgradeTankButton", upgrade, 0, -200, tui.PurchaseUpgrade, 300);
         var overlay = UI("TankLevelUpOverlay", tp);
-        Btn("TankLevelUpContinue", overlay, 0, -500, tui.DisableLevelUpOverlay, 300);
+        Btn("TankLevelUpContinue", overlay, 0, -500, tui.DisableLevelUpOverlay, 300).onClick.AddListener(tui.RefreshUI);
         overlay.gameObject.SetActive(false);
         var preview = UI("PreviewPanel", tp, 0, 300, 1000, 600);
         Btn("BuySkinButton", preview, 150, -200, () => tui.ToggleSkin(), 250);

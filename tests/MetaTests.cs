@@ -85,6 +85,9 @@ public class MetaTests
         p.Do("tap UpgradeTankButton", "frames 2", "tap TankLevelUpContinue");
         Assert.Equal(1, FishTank.instance.GetTankLevel());
         Assert.Equal(0, Inventory.Currencies.Get(C.Coins));
+        var shown = p.Do("show");
+        Assert.Contains("UpgradeCost=\"1000\"", shown);
+        Assert.Contains("TankLevel=\"LEVEL 2\"", shown);
         Assert.Contains("ok", p.Do("tap PreviewSkin_0"));
         Assert.Equal("TankSkin_Coral", FishTank.instance.GetCurrentTankStage().name);
         Inventory.Currencies.Set(C.Coins, 500);
