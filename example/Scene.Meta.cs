@@ -161,7 +161,7 @@ public static partial class Scene
         Set(unlockUI, "rarityEggs", Marks("RarityEgg", up, 4, -200));
         Set(unlockUI, "rarityLabels", Marks("RarityLabel", up, 4, 600));
         FtueTarget(Btn("ClaimCharacterButton", up, -200, -600, unlockUI.ClaimCharacter, 300), FTUEManager.FTUEButtons.ClaimCharacterButton);
-        Btn("UseNowButton", up, 200, -600, unlockUI.UseCharacterNow, 300);
+        Btn("UseNowButton", up, 200, -600, unlockUI.UseCharacterNow, 300).onClick.AddListener(unlockUI.ClaimCharacter);
 
         // Shop: fish food, eggs for coins, the egg for money, and the feeding strip (UpgradeUI).
         var sp = PanelObj(PanelID.Shop);

@@ -40,6 +40,7 @@ public class MetaTests
         Assert.Equal(0, FishTank.instance.GetEggCount());
         p.Do("tap UseNowButton");
         Assert.Equal("Pufferfish", PlayerPrefs.GetString("selectedCharacter"));
+        Assert.Contains("panels: MainMenu, FishTank, Egg, MainNav", p.Do("show"));
         Assert.Empty(Debug.Errors);
     }
 
