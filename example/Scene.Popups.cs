@@ -125,9 +125,10 @@ public static partial class Scene
         // Settings: back, purchases, language, rate, leaderboards and a localised link.
         var settings = PanelObj(PanelID.Settings);
         var settingsComp = settings.gameObject.AddComponent<Settings>();
-        Btn("SettingsButton", menu, 0, 650, () => PanelManager.Instance.SwitchToScreen(PanelID.MainMenu, PanelID.Settings), 160, 160);
+        // The settings screen covers the nav bar while it is open.
+        Btn("SettingsButton", menu, 0, 650, () => { PanelManager.Instance.SwitchToScreen(PanelID.MainMenu, PanelID.Settings); PanelManager.Instance.DisableScreen(PanelID.MainNav); }, 160, 160);
         LocLabel("SettingsTitle", settings, 0, 800, "Settings");
-        Btn("SettingsBack", settings, -420, 800, settingsComp.BackButton, 160).gameObject.AddComponent<BackButton>();
+        Btn("SettingsBack", settings, -420, 800, () => { settingsComp.BackButton(); PanelManager.Instance.EnableScreen(PanelID.MainNav); }, 160).gameObject.AddComponent<BackButton>();
         Buy<IAPPurchaseButton>("RemoveAdsButton", settings, -200, 550, IAPManager.NoAdsID, "Remove Ads").gameObject.AddComponent<RemoveAdsButton>();
         var restore = Btn("RestorePurchasesButton", settings, 200, 550, null, 300);
         restore.onClick.AddListener(restore.gameObject.AddComponent<RestorePurchases>().Restore);

@@ -16,6 +16,8 @@ public class MenuTests
     {
         using var p = Fresh();
         Assert.Equal(PanelID.MainMenu, ScreenScroller.Instance.GetCurrentPanel());
+        Assert.Contains("tap PlayButton: the button is not showing", p.Do("tap SettingsButton", "tap PlayButton"));
+        p.Do("tap SettingsBack");
         p.Do("touch 900 1000", "drag 600 1000", "drag 300 1000", "release", "frames 90");
         Assert.Equal(PanelID.Egg, ScreenScroller.Instance.GetCurrentPanel());
         Assert.Contains("tap Nav_Egg: the button is not interactable", p.Do("tap Nav_Egg"));
