@@ -88,10 +88,14 @@ public class FishTankSwimmingFish : MonoBehaviour {
 
     private void OnEnable()
     {
+        InputHandler.onTouchDown += OnTouchDown;
+        InputHandler.onTouchUp += OnTouchRelease;
     }
 
     private void OnDisable()
     {
+        InputHandler.onTouchDown -= OnTouchDown;
+        InputHandler.onTouchUp -= OnTouchRelease;
     }
 
     private void OnTouchDown()

@@ -14,9 +14,10 @@ public class MetaTests
     }
 
     /// <summary>A touch on a world object of the tank, through the tank camera; it must be on the screen.</summary>
-    static string TapWorld(Play p, string name)
+    static string TapWorld(Play p, string name) => TapWorld(p, GameObject.Find(name).transform.position);
+    static string TapWorld(Play p, Vector3 world)
     {
-        var s = FishTank.instance.cam.WorldToScreenPoint(GameObject.Find(name).transform.position);
+        var s = FishTank.instance.cam.WorldToScreenPoint(world);
         Assert.InRange(s.x, 0, Screen.width);
         Assert.InRange(s.y, 0, Screen.height);
         return p.Do(FormattableString.Invariant($"touch {s.x} {s.y}"), "release", "frames 2");
@@ -133,11 +134,28 @@ public class MetaTests
         var fish = FishTank.instance.GetTankFish(0);
         p.Do("tap FeedButton", "frames 2", "tap FeedButton", "frames 60");
         Assert.Equal(80, Inventory.Currencies.Get(C.FishFood));
-        Assert.True(fish.level > 1);
+        Assert.Equal(3, fish.level);
+        // In the tank, a tap on the fish collects its coins and a second one opens the feeding strip for it.
+        p.Do("tap LevelUpContinue", "tap Nav_FishTank", "frames 90");
+        fish.ForceLastCollectionTime(TimeValidator.Instance.GetRealTime().AddMinutes(-10));
+        for (int i = 0; i < 200 && !InView(fish.transform.position); i++) p.Do("frames 5");
+        TapWorld(p, fish.transform.position);
+        Assert.Equal(610, Inventory.Currencies.Get(C.Coins));
+        TapWorld(p, fish.transform.position);
+        Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Shop));
+        // The strip lies on the shop page, which the nav bar scrolls to.
+        Assert.Contains("FeedFishName=\"Clownfish\"", p.Do("tap Nav_Shop", "frames 60", "show"));
         p.Do("pause");
         using var again = new Play(p.PrefsFile);
         Assert.Equal(fish.level, FishTank.instance.GetTankFish(0).level);
         Assert.Equal(80, Inventory.Currencies.Get(C.FishFood));
         Assert.Empty(Debug.Errors);
+    }
+
+    /// <summary>On the screen through the tank camera, and clear of the UI.</summary>
+    static bool InView(Vector3 world)
+    {
+        var s = FishTank.instance.cam.WorldToScreenPoint(world);
+        return s.x > 60 && s.x < Screen.width - 60 && s.y > 60 && s.y < Screen.height - 60 && UnityEngine.EventSystems.EventSystem.RaycastAll(s) == null;
     }
 }
