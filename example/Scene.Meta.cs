@@ -195,7 +195,7 @@ public static partial class Scene
         stripRect.content = content;
         var placeHolder = UI("PlaceHolder", content, 0, 0, 300, 300).gameObject;
         Set(upg, "currencyType", Inventory.CurrencyTypes.FishFood);
-        Set(upg, "buyButton", Btn("FeedStripButton", sp, 200, -650, upg.Purchase, 300));
+        Set(upg, "buyButton", Btn("FeedStripButton", sp, 200, -650, () => { upg.Purchase(); upg.UpdateSlider(); }, 300));
         Set(upg, "evolveButton", Btn("EvolveButton", sp, -200, -650, upg.LevelUpFishButton, 300).gameObject);
         var fishOverlay = UI("FishLevelUpOverlay", sp);
         Btn("FishLevelUpContinue", fishOverlay, 0, -500, upg.DisableLevelUpOverlay, 300);
@@ -206,7 +206,7 @@ public static partial class Scene
         Set(upg, "fillImage", UI("FeedFill", sp, 0, -520, 600, 40).gameObject.AddComponent<Slider>());
         Set(upg, "scrollSnap", strip.gameObject.AddComponent<ScrollSnap>());
         Set(upg, "placeHolder", placeHolder); Set(upg, "contentParent", content);
-        var amount = UI("FeedAmount", sp, 0, -580, 600, 40).gameObject.AddComponent<Slider>();
+        var amount = Img("FeedAmount", sp, 0, -580, 600, 40, true).gameObject.AddComponent<Slider>();
         amount.maxValue = 100; amount.wholeNumbers = true;
         amount.onValueChanged.AddListener(upg.OnAmountSliderValueChange);
         Set(upg, "amountSlider", amount); Set(upg, "amountToFeedText", Label("FeedAmountText", amount.transform, 0, 0, ""));

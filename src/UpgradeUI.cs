@@ -127,9 +127,10 @@ public class UpgradeUI : MonoBehaviour
         fishNameLevelupText.text = selectedFish.CharArt.name;
         int level = selectedFish.level;
         int levelMax = selectedFish.CharArt.artObj.characterArtLevels.Length;
+        UpdateSlider();
 
         // A fish at the last art level gets a full bar and no buy or evolve button. Below the cap,
-        // this method leaves the buttons and bar as they were.
+        // this method leaves the buttons as they were.
         if (level >= levelMax)
         {
             buyButton.enabled = false;
@@ -141,8 +142,16 @@ public class UpgradeUI : MonoBehaviour
         currIndex = index;
     }
 
+    /// <summary>
+    /// Sets the fill target to the share of its next evolution's food that the selected fish has
+    /// eaten, counted as on the character screen.
+    /// </summary>
     public void UpdateSlider()
     {
+        float foodRequired = SettingsContainer.Get.foodPerLevelBeforeUpgrade.Evaluate(selectedFish.TankLevel + 1);
+        if (FishTank.instance.GetTankLevel() >= 4)
+            foodRequired *= SettingsContainer.Get.upgradedFishCostPercentage;
+        targetPercentage = selectedFish.fishFoodUsed / foodRequired;
     }
 
     public void OnAmountSliderValueChange(float newVal)

@@ -145,10 +145,19 @@ public class MetaTests
         Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Shop));
         // The strip lies on the shop page, which the nav bar scrolls to.
         Assert.Contains("FeedFishName=\"Clownfish\"", p.Do("tap Nav_Shop", "frames 60", "show"));
+        // 40 of the amount slider's 100 feeds the next evolution's 40 food: the bar fills and the fish evolves.
+        var c = new Vector3[4];
+        ((Component)Scene.Get(UpgradeUI.instance, "amountSlider")).GetComponent<RectTransform>().GetWorldCorners(c);
+        p.Do(FormattableString.Invariant($"touch {c[0].x + 0.4f * (c[2].x - c[0].x)} {(c[0].y + c[2].y) / 2}"), "release", "tap FeedStripButton", "frames 5");
+        Assert.Equal(40, Inventory.Currencies.Get(C.FishFood));
+        Assert.InRange(GameObject.Find("FeedFill").GetComponent<UnityEngine.UI.Slider>().value, 0.1f, 0.9f);
+        p.Do("frames 30");
+        Assert.Equal(6, fish.level);
+        Assert.Contains("tap FishLevelUpContinue: ok", p.Do("tap FishLevelUpContinue"));
         p.Do("pause");
         using var again = new Play(p.PrefsFile);
         Assert.Equal(fish.level, FishTank.instance.GetTankFish(0).level);
-        Assert.Equal(80, Inventory.Currencies.Get(C.FishFood));
+        Assert.Equal(40, Inventory.Currencies.Get(C.FishFood));
         Assert.Empty(Debug.Errors);
     }
 

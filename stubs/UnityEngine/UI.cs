@@ -360,7 +360,7 @@ namespace UnityEngine.UI
         public void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable] public class SliderEvent : Events.UnityEvent<float> { }
         [SerializeField] float m_Value;
@@ -380,6 +380,14 @@ namespace UnityEngine.UI
             }
         }
         public float normalizedValue { get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
+        /// <summary>A press or drag sets the value from the pointer's place along the rect, left to right.</summary>
+        public override void OnPointerDown(PointerEventData e) { OnDrag(e); }
+        public void OnDrag(PointerEventData e)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            var c = new Vector3[4]; ((RectTransform)transform).GetWorldCorners(c);
+            normalizedValue = Mathf.InverseLerp(c[0].x, c[2].x, e.position.x);
+        }
     }
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
