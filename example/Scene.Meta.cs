@@ -38,11 +38,15 @@ public static partial class Scene
         Set(tank, "movementSpeed", 0.01f);
         Set(tank, "fishContainer", Obj("Fish", tank.transform).transform);
         var locators = Obj("CameraLocators", tank.transform).transform;
+        Vector2 Podium(int i) => new Vector2(-3 + 6 * i, -2);
         foreach (CameraPositions p in System.Enum.GetValues(typeof(CameraPositions)))
         {
             var l = Add<CameraLocator>("Cam_" + p, locators);
-            l.positionID = p; l.orthoSize = p == CameraPositions.Fishtank ? 8 : 5;
-            l.transform.localPosition = new Vector3(((int)p - 4) * 4, 0, -10);
+            l.positionID = p; l.orthoSize = p == CameraPositions.Fishtank || p == CameraPositions.Eggs ? 8 : 5;
+            // The egg page looks at both podiums from a little above, a hatching egg's camera at its own.
+            l.transform.localPosition = p == CameraPositions.Eggs ? new Vector3(0, Podium(0).y + 1, -10)
+                : p == CameraPositions.EggA || p == CameraPositions.EggB ? (Vector3)Podium(p - CameraPositions.EggA) + new Vector3(0, 0, -10)
+                : new Vector3(((int)p - 4) * 4, 0, -10);
         }
         Set(tank, "cameraLocatorContainer", locators);
         Set(tank, "swimmingRect", new Rect(-8, -4, 16, 8));
@@ -56,6 +60,7 @@ public static partial class Scene
         tank.adCrab = WorldButton("AdCrab", tank.transform, new Vector2(6, -3.5f), tank, "CollectAdCrab").gameObject;
         tank.adCrabCollider = tank.adCrab.GetComponent<BoxCollider2D>();
         tank.coinsFromAdCrab = 50;
+        tank.preFTUECoins = 100;
 
         // Tank stages: one per tank level and one per skin, each with its chest and two egg podiums.
         TankStage Stage(string name)
@@ -69,7 +74,7 @@ public static partial class Scene
             var podiums = new FishPodium[2];
             for (int i = 0; i < 2; i++)
             {
-                var p = podiums[i] = WorldButton("Podium_" + i, s.transform, new Vector2(-3 + 6 * i, -2), null, "OnClick", ((int)(i == 0 ? CameraPositions.EggA : CameraPositions.EggB)).ToString()).gameObject.AddComponent<FishPodium>();
+                var p = podiums[i] = WorldButton("Podium_" + i, s.transform, Podium(i), null, "OnClick", ((int)(i == 0 ? CameraPositions.EggA : CameraPositions.EggB)).ToString()).gameObject.AddComponent<FishPodium>();
                 ((UnityEvent)Get(p.GetComponent<Collider2DButton>(), "OnClick")).persistentCalls[0].target = p;
                 p.eggLocator = Obj("EggLocator", p.transform).transform;
             }
@@ -94,7 +99,7 @@ public static partial class Scene
         var upgrade = UI("UpgradePanel", tp, 0, 300, 1000, 600);
         var unlock = Btn("UpgradeTankButton", upgrade, 0, -200, tui.PurchaseUpgrade, 300);
         var overlay = UI("TankLevelUpOverlay", tp);
-        Btn("TankLevelUpContinue", overlay, 0, -500, tui.DisableLevelUpOverlay, 300);
+        Btn("TankLevelUpContinue", overlay, 0, -500, tui.DisableLevelUpOverlay, 300).onClick.AddListener(tui.RefreshUI);
         overlay.gameObject.SetActive(false);
         var preview = UI("PreviewPanel", tp, 0, 300, 1000, 600);
         Btn("BuySkinButton", preview, 150, -200, () => tui.ToggleSkin(), 250);
@@ -156,7 +161,7 @@ public static partial class Scene
         Set(unlockUI, "rarityEggs", Marks("RarityEgg", up, 4, -200));
         Set(unlockUI, "rarityLabels", Marks("RarityLabel", up, 4, 600));
         FtueTarget(Btn("ClaimCharacterButton", up, -200, -600, unlockUI.ClaimCharacter, 300), FTUEManager.FTUEButtons.ClaimCharacterButton);
-        Btn("UseNowButton", up, 200, -600, unlockUI.UseCharacterNow, 300);
+        Btn("UseNowButton", up, 200, -600, unlockUI.UseCharacterNow, 300).onClick.AddListener(unlockUI.ClaimCharacter);
 
         // Shop: fish food, eggs for coins, the egg for money, and the feeding strip (UpgradeUI).
         var sp = PanelObj(PanelID.Shop);
@@ -190,7 +195,7 @@ public static partial class Scene
         stripRect.content = content;
         var placeHolder = UI("PlaceHolder", content, 0, 0, 300, 300).gameObject;
         Set(upg, "currencyType", Inventory.CurrencyTypes.FishFood);
-        Set(upg, "buyButton", Btn("FeedStripButton", sp, 200, -650, upg.Purchase, 300));
+        Set(upg, "buyButton", Btn("FeedStripButton", sp, 200, -650, () => { upg.Purchase(); upg.UpdateSlider(); }, 300));
         Set(upg, "evolveButton", Btn("EvolveButton", sp, -200, -650, upg.LevelUpFishButton, 300).gameObject);
         var fishOverlay = UI("FishLevelUpOverlay", sp);
         Btn("FishLevelUpContinue", fishOverlay, 0, -500, upg.DisableLevelUpOverlay, 300);
@@ -201,7 +206,7 @@ public static partial class Scene
         Set(upg, "fillImage", UI("FeedFill", sp, 0, -520, 600, 40).gameObject.AddComponent<Slider>());
         Set(upg, "scrollSnap", strip.gameObject.AddComponent<ScrollSnap>());
         Set(upg, "placeHolder", placeHolder); Set(upg, "contentParent", content);
-        var amount = UI("FeedAmount", sp, 0, -580, 600, 40).gameObject.AddComponent<Slider>();
+        var amount = Img("FeedAmount", sp, 0, -580, 600, 40, true).gameObject.AddComponent<Slider>();
         amount.maxValue = 100; amount.wholeNumbers = true;
         amount.onValueChanged.AddListener(upg.OnAmountSliderValueChange);
         Set(upg, "amountSlider", amount); Set(upg, "amountToFeedText", Label("FeedAmountText", amount.transform, 0, 0, ""));

@@ -16,6 +16,8 @@ public class MenuTests
     {
         using var p = Fresh();
         Assert.Equal(PanelID.MainMenu, ScreenScroller.Instance.GetCurrentPanel());
+        Assert.Contains("tap PlayButton: the button is not showing", p.Do("tap SettingsButton", "tap PlayButton"));
+        p.Do("tap SettingsBack");
         p.Do("touch 900 1000", "drag 600 1000", "drag 300 1000", "release", "frames 90");
         Assert.Equal(PanelID.Egg, ScreenScroller.Instance.GetCurrentPanel());
         Assert.Contains("tap Nav_Egg: the button is not interactable", p.Do("tap Nav_Egg"));
@@ -126,6 +128,9 @@ public class MenuTests
             Assert.DoesNotContain("Welcome!", third.Do("show"));
             Assert.False(FTUEManager.instance.IsScreenBeingShown());
             Assert.False(FTUEManager.instance.IsFTUECompleted);
+            // The tank chapter's collect step gives coins before the fish have earned any.
+            third.Do("tap Nav_FishTank", "frames 90", "tap PopupConfirm", "tap CollectButton", "frames 2", "tap PopupCancel");
+            Assert.Equal(100, Inventory.Currencies.Get(Inventory.CurrencyTypes.Coins));
         }
         using var skip = Fresh(false);
         skip.Do("tap FTUE_SkipAll");

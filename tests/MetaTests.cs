@@ -13,10 +13,13 @@ public class MetaTests
         return p;
     }
 
-    /// <summary>A touch on a world object of the tank, through the tank camera.</summary>
-    static string TapWorld(Play p, string name)
+    /// <summary>A touch on a world object of the tank, through the tank camera; it must be on the screen.</summary>
+    static string TapWorld(Play p, string name) => TapWorld(p, GameObject.Find(name).transform.position);
+    static string TapWorld(Play p, Vector3 world)
     {
-        var s = FishTank.instance.cam.WorldToScreenPoint(GameObject.Find(name).transform.position);
+        var s = FishTank.instance.cam.WorldToScreenPoint(world);
+        Assert.InRange(s.x, 0, Screen.width);
+        Assert.InRange(s.y, 0, Screen.height);
         return p.Do(FormattableString.Invariant($"touch {s.x} {s.y}"), "release", "frames 2");
     }
 
@@ -38,6 +41,7 @@ public class MetaTests
         Assert.Equal(0, FishTank.instance.GetEggCount());
         p.Do("tap UseNowButton");
         Assert.Equal("Pufferfish", PlayerPrefs.GetString("selectedCharacter"));
+        Assert.Contains("panels: MainMenu, FishTank, Egg, MainNav", p.Do("show"));
         Assert.Empty(Debug.Errors);
     }
 
@@ -83,6 +87,9 @@ public class MetaTests
         p.Do("tap UpgradeTankButton", "frames 2", "tap TankLevelUpContinue");
         Assert.Equal(1, FishTank.instance.GetTankLevel());
         Assert.Equal(0, Inventory.Currencies.Get(C.Coins));
+        var shown = p.Do("show");
+        Assert.Contains("UpgradeCost=\"1000\"", shown);
+        Assert.Contains("TankLevel=\"LEVEL 2\"", shown);
         Assert.Contains("ok", p.Do("tap PreviewSkin_0"));
         Assert.Equal("TankSkin_Coral", FishTank.instance.GetCurrentTankStage().name);
         Inventory.Currencies.Set(C.Coins, 500);
@@ -127,11 +134,37 @@ public class MetaTests
         var fish = FishTank.instance.GetTankFish(0);
         p.Do("tap FeedButton", "frames 2", "tap FeedButton", "frames 60");
         Assert.Equal(80, Inventory.Currencies.Get(C.FishFood));
-        Assert.True(fish.level > 1);
+        Assert.Equal(3, fish.level);
+        // In the tank, a tap on the fish collects its coins and a second one opens the feeding strip for it.
+        p.Do("tap LevelUpContinue", "tap Nav_FishTank", "frames 90");
+        fish.ForceLastCollectionTime(TimeValidator.Instance.GetRealTime().AddMinutes(-10));
+        for (int i = 0; i < 200 && !InView(fish.transform.position); i++) p.Do("frames 5");
+        TapWorld(p, fish.transform.position);
+        Assert.Equal(610, Inventory.Currencies.Get(C.Coins));
+        TapWorld(p, fish.transform.position);
+        Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Shop));
+        // The strip lies on the shop page, which the nav bar scrolls to.
+        Assert.Contains("FeedFishName=\"Clownfish\"", p.Do("tap Nav_Shop", "frames 60", "show"));
+        // 40 of the amount slider's 100 feeds the next evolution's 40 food: the bar fills and the fish evolves.
+        var c = new Vector3[4];
+        ((Component)Scene.Get(UpgradeUI.instance, "amountSlider")).GetComponent<RectTransform>().GetWorldCorners(c);
+        p.Do(FormattableString.Invariant($"touch {c[0].x + 0.4f * (c[2].x - c[0].x)} {(c[0].y + c[2].y) / 2}"), "release", "tap FeedStripButton", "frames 5");
+        Assert.Equal(40, Inventory.Currencies.Get(C.FishFood));
+        Assert.InRange(GameObject.Find("FeedFill").GetComponent<UnityEngine.UI.Slider>().value, 0.1f, 0.9f);
+        p.Do("frames 30");
+        Assert.Equal(6, fish.level);
+        Assert.Contains("tap FishLevelUpContinue: ok", p.Do("tap FishLevelUpContinue"));
         p.Do("pause");
         using var again = new Play(p.PrefsFile);
         Assert.Equal(fish.level, FishTank.instance.GetTankFish(0).level);
-        Assert.Equal(80, Inventory.Currencies.Get(C.FishFood));
+        Assert.Equal(40, Inventory.Currencies.Get(C.FishFood));
         Assert.Empty(Debug.Errors);
+    }
+
+    /// <summary>On the screen through the tank camera, and clear of the UI.</summary>
+    static bool InView(Vector3 world)
+    {
+        var s = FishTank.instance.cam.WorldToScreenPoint(world);
+        return s.x > 60 && s.x < Screen.width - 60 && s.y > 60 && s.y < Screen.height - 60 && UnityEngine.EventSystems.EventSystem.RaycastAll(s) == null;
     }
 }
