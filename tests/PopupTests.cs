@@ -70,7 +70,7 @@ public class PopupTests
         p.Do("tap WebsiteButton");
         Assert.Equal(new[] { "https://ja.promo.example" }, Application.OpenedURLs);
         Assert.Equal("Logo_ja", UnityEngine.Object.FindObjectOfType<LocalisedImageSwitch>().imageToSwitch.overrideSprite.name);
-        p.Do("tap LanguagePrevious");
+        p.Do("tap LanguagePrevious", "tap SettingsBack");
         Assert.Contains("Label=\"Tienda\"; Label=\"CharacterSelect\"; Label=\"Jugar\"; Label=\"Huevos\"; Label=\"Pecera\"", p.Do("show"));
         p.Do("quit");
         using var again = Start(p.PrefsFile);
