@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get { return position; } }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
@@ -29,36 +28,21 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), queued = new HashSet<KeyCode>();
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool touchSupported { get { return true; } }
         public static Vector3 mousePosition { get; private set; }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static Vector3 acceleration { get { return new Vector3(0, 0, -1); } }
-        public static bool anyKey { get { return keysHeld.Count > 0 || current.Length > 0; } }
-        public static bool anyKeyDown { get { return keysDown.Count > 0; } }
 
         public static int touchCount { get { return current.Length; } }
-        public static Touch[] touches { get { return (Touch[])current.Clone(); } }
         public static Touch GetTouch(int index) { return current[index]; }
 
         public static bool GetKey(KeyCode k) { return keysHeld.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
         public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
-        public static bool GetKey(string name) { return GetKey(Key(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Key(name)); }
         static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
-        public static bool GetButtonDown(string name) { return false; }
-        public static float GetAxis(string name) { return 0f; }
 
-        public static bool GetMouseButton(int b) { return b == 0 && simulateMouseWithTouches && current.Any(t => t.fingerId == 0 && t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled); }
         public static bool GetMouseButtonDown(int b) { return b == 0 && simulateMouseWithTouches && current.Any(t => t.fingerId == 0 && t.phase == TouchPhase.Began); }
-        public static bool GetMouseButtonUp(int b) { return b == 0 && simulateMouseWithTouches && current.Any(t => t.fingerId == 0 && t.phase == TouchPhase.Ended); }
 
         // ---- the host's side ----
         /// <summary>Puts a finger down at a screen position, or moves one that is down.</summary>
         public static void SetFinger(int id, Vector2 screenPos) { fingers[id] = screenPos; }
-        /// <summary>Lifts a finger.</summary>
-        public static void ReleaseFinger(int id) { fingers.Remove(id); }
         public static void ReleaseAll() { fingers.Clear(); }
         /// <summary>Presses a key for the next frame.</summary>
         public static void PressKey(KeyCode k) { queued.Add(k); }
@@ -99,11 +83,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi { get { return 420f; } }
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
     }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -117,19 +96,14 @@ namespace UnityEngine
         public bool orthographic = true;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-        public float depth;
         public int cullingMask = -1;
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
         public DepthTextureMode depthTextureMode;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public RenderTexture targetTexture;
 
         public static Camera main
         {
             get { return Engine.FindAll(typeof(Camera), false).Cast<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); }
         }
-        public static Camera[] allCameras { get { return Engine.FindAll(typeof(Camera), false).Cast<Camera>().ToArray(); } }
         public float aspect { get { return (float)pixelWidth / pixelHeight; } }
         public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
         public int pixelHeight { get { return (int)(Screen.height * rect.height); } }
@@ -156,12 +130,6 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 w) { return ViewportToScreenPoint(WorldToViewportPoint(w)); }
         public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
         public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
-        public Ray ScreenPointToRay(Vector3 s)
-        {
-            var p = ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane));
-            return new Ray(p, orthographic ? transform.forward : p - transform.position);
-        }
-        public void Render() { }
     }
 
     public class RenderTexture : Texture { public RenderTexture(int w, int h, int d) { } }
@@ -173,7 +141,6 @@ namespace UnityEngine
         /// <summary>Every error and exception logged, for the host and tests to read.</summary>
         public static readonly List<string> Errors = new List<string>();
         public static bool isDebugBuild { get { return false; } }
-        public static bool developerConsoleVisible { get; set; }
         public static event Action<string, string, LogType> LogMessage;
 
         static void Write(LogType type, object message)
@@ -186,25 +153,16 @@ namespace UnityEngine
         }
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception e)
         {
             var frames = (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection")).Take(3);
             Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + string.Join("\n", frames));
         }
         public static void LogException(Exception e, Object context) { LogException(e); }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c, float duration = 0f) { }
-        public static void DrawRay(Vector3 a, Vector3 dir, Color c, float duration = 0f) { }
-        public static void Break() { }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -216,17 +174,8 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         internal static void Raise(string c, string s, LogType t) { logMessageReceived?.Invoke(c, s, t); }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.game.android";
-        public static string persistentDataPath { get { return System.IO.Path.GetTempPath(); } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
 
         /// <summary>The machine's language, from its culture.</summary>
         public static SystemLanguage systemLanguage
@@ -262,19 +211,13 @@ namespace UnityEngine
     public struct LayerMask
     {
         public int value;
-        public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
         /// <summary>The project's named layers, Unity's built-in ones first.</summary>
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "BG", "BG2", "Obstacle", "Pickup", "Food", "Death", "IgnoreCollision", "Sand", "Lava", "Acid" };
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
-        public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
     }
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
-        public static string deviceModel { get { return "Android phone"; } }
-        public static int systemMemorySize { get { return 4096; } }
     }
 }

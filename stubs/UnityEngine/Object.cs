@@ -16,7 +16,6 @@ namespace UnityEngine
         readonly int id = ++nextId;
 
         public virtual string name { get { return objName ?? ""; } set { objName = value; } }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
@@ -48,7 +47,6 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type t) { return Engine.FindAll(t, false).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindAll(typeof(T), false).Cast<T>().ToArray(); }
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return Engine.FindAll(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public static Object[] FindObjectsOfType(Type t) { return Engine.FindAll(t, false).ToArray(); }
     }
 
     public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
@@ -79,9 +77,7 @@ namespace UnityEngine
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy { get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-        public bool isStatic { get; set; }
         internal bool IsAsset { get { return transform.root.gameObject.isAsset; } }
-        public UnityEngine.SceneManagement.Scene scene { get { return new UnityEngine.SceneManagement.Scene(); } }
 
         public void SetActive(bool value)
         {
@@ -129,21 +125,10 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
 
-        public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string method, object value, SendMessageOptions options)
-        {
-            foreach (var mb in components.OfType<MonoBehaviour>().ToArray()) Engine.Send(mb, method, value);
-        }
-        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var mb in GetComponentsInChildren<MonoBehaviour>()) Engine.Send(mb, method, value);
-        }
 
         public static GameObject Find(string name) { return Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return Engine.AllGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
     }
 
     public class Component : Object
@@ -158,15 +143,12 @@ namespace UnityEngine
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type t) { return go.GetComponent(t); }
         public Component GetComponent(string typeName) { return go.GetComponent(typeName); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
         public T[] GetComponentsInParent<T>() { return transform.GetComponentsInParent<T>(); }
-        public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(method, value, options); }
-        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(method, value, options); }
     }
 
     public class Behaviour : Component
@@ -191,7 +173,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<Engine.Invocation> invokes = new List<Engine.Invocation>();
 
-        public bool useGUILayout { get; set; }
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
@@ -202,19 +183,12 @@ namespace UnityEngine
             c.methodName = methodName;
             return c;
         }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.stopped = true; }
-        public void StopCoroutine(IEnumerator r) { foreach (var c in coroutines) if (c.Holds(r)) c.stopped = true; }
-        public void StopCoroutine(string methodName) { foreach (var c in coroutines) if (c.methodName == methodName) c.stopped = true; }
         public void StopAllCoroutines() { foreach (var c in coroutines) c.stopped = true; }
 
         public void Invoke(string methodName, float time) { invokes.Add(new Engine.Invocation { method = methodName, due = Time.time + time, repeat = -1 }); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add(new Engine.Invocation { method = methodName, due = Time.time + time, repeat = repeatRate }); }
-        public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
         public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
@@ -234,7 +208,6 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1;
         public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
     }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -259,6 +232,5 @@ namespace UnityEngine.SceneManagement
     public struct Scene { public string name { get { return "Main"; } } public int buildIndex { get { return 0; } } }
     public static class SceneManager
     {
-        public static Scene GetActiveScene() { return new Scene(); }
     }
 }

@@ -15,19 +15,13 @@ namespace UnityEngine
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public bool useFullKinematicContacts, simulated = true, freezeRotation;
         public Vector2 velocity;
-        public float angularVelocity, gravityScale = 1f, mass = 1f, drag, angularDrag;
-        public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
         public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
-        public void MovePosition(Vector2 p) { position = p; }
-        public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
-        public void AddForce(Vector2 f, ForceMode2D mode) { velocity += mode == ForceMode2D.Impulse ? f / mass : f / mass * Time.fixedDeltaTime; }
         public bool IsTouchingLayers(int layerMask = -1)
         {
             foreach (var c in GetComponentsInChildren<Collider2D>())
                 if (c.attachedRigidbody == this && c.isActiveAndEnabled && Physics2D.Touching(c, layerMask)) return true;
             return false;
         }
-        public bool IsTouching(Collider2D other) { return GetComponentsInChildren<Collider2D>().Any(c => c.isActiveAndEnabled && Physics2D.Overlap(c, other)); }
     }
 
     public struct ContactPoint2D
@@ -42,11 +36,7 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
         public ContactPoint2D[] contacts { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit2D
@@ -57,8 +47,6 @@ namespace UnityEngine
         public Vector2 centroid { get; set; }
         public float distance { get; set; }
         public float fraction { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
@@ -66,7 +54,6 @@ namespace UnityEngine
     {
         public bool useTriggers, useLayerMask;
         public LayerMask layerMask;
-        public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
         internal bool Passes(Collider2D c) { return (!useLayerMask || (layerMask.value & (1 << c.gameObject.layer)) != 0) && (useTriggers || !c.isTrigger); }
     }
 
@@ -75,7 +62,6 @@ namespace UnityEngine
         internal static readonly List<Collider2D> all = new List<Collider2D>();
         public Vector2 offset;
         public bool isTrigger;
-        public PhysicsMaterial2D sharedMaterial;
         protected Collider2D() { all.Add(this); }
 
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
@@ -96,8 +82,6 @@ namespace UnityEngine
         public bool OverlapPoint(Vector2 p) { return Closed && Geometry.Contains(Shape(), p); }
         public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity) { return Cast(direction, new ContactFilter2D { useTriggers = true }, results, distance); }
         public int Cast(Vector2 direction, ContactFilter2D filter, RaycastHit2D[] results, float distance = float.PositiveInfinity) { return Physics2D.Cast(this, direction, filter, results, distance); }
-        public bool IsTouching(Collider2D other) { return Physics2D.Overlap(this, other); }
-        public bool IsTouchingLayers(int layerMask = -1) { return Physics2D.Touching(this, layerMask); }
     }
 
     public class BoxCollider2D : Collider2D
@@ -130,9 +114,6 @@ namespace UnityEngine
     public class EdgeCollider2D : Collider2D
     {
         public Vector2[] points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
-        public float edgeRadius;
-        public int pointCount { get { return points.Length; } }
-        public int edgeCount { get { return Math.Max(0, points.Length - 1); } }
         internal override bool Closed { get { return false; } }
         internal override Vector2[] Shape() { return points.Select(p => (Vector2)transform.TransformPoint(p + offset)).ToArray(); }
     }
@@ -195,7 +176,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
-        public static bool queriesHitTriggers = true;
         static readonly int ignoreLayer = LayerMask.NameToLayer("IgnoreCollision");
 
         static IEnumerable<Collider2D> Live()
@@ -264,10 +244,6 @@ namespace UnityEngine
                 if (Near(Geometry.Box(circle), Geometry.Box(so), 0) && Geometry.Overlap(circle, true, so, o.Closed)) results[n++] = o;
             }
             return n;
-        }
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = -5)
-        {
-            return Live().FirstOrDefault(o => (layerMask & (1 << o.gameObject.layer)) != 0 && o.OverlapPoint(point));
         }
 
         // ---- collision messages, once per fixed step ----

@@ -11,7 +11,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public static Texture2D whiteTexture { get { return new Texture2D(1, 1); } }
     }
     public class Sprite : Object
     {
@@ -23,8 +22,6 @@ namespace UnityEngine
     public class Font : Object { public int fontSize = 14; }
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
     public class Material : Object
@@ -34,19 +31,9 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; foreach (var kv in source.props) props[kv.Key] = kv.Value; name = source.name; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public int renderQueue { get; set; } = 2000;
         public void SetColor(string n, Color c) { props[n] = c; }
         public Color GetColor(string n) { return props.TryGetValue(n, out var v) ? (Color)v : Color.white; }
         public void SetFloat(string n, float f) { props[n] = f; }
-        public float GetFloat(string n) { return props.TryGetValue(n, out var v) ? (float)v : 0f; }
-        public void SetInt(string n, int i) { props[n] = (float)i; }
-        public void SetVector(string n, Vector4 v) { props[n] = v; }
-        public void SetTexture(string n, Texture t) { props[n] = t; }
-        public Texture GetTexture(string n) { return props.TryGetValue(n, out var v) ? v as Texture : null; }
-        public bool HasProperty(string n) { return true; }
-        public void EnableKeyword(string k) { props["kw:" + k] = true; }
-        public void DisableKeyword(string k) { props.Remove("kw:" + k); }
     }
 
     public class Mesh : Object
@@ -56,9 +43,7 @@ namespace UnityEngine
         public Vector2[] uv = new Vector2[0];
         public Vector3[] normals = new Vector3[0];
         public Color[] colors = new Color[0];
-        public Color32[] colors32 = new Color32[0];
         public Bounds bounds;
-        public int vertexCount { get { return vertices.Length; } }
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; colors = new Color[0]; }
         public void RecalculateBounds()
         {
@@ -66,9 +51,6 @@ namespace UnityEngine
             foreach (var v in vertices) bounds.Encapsulate(v);
         }
         public void RecalculateNormals() { normals = vertices.Select(v => Vector3.back).ToArray(); }
-        public void MarkDynamic() { }
-        public void SetVertices(List<Vector3> v) { vertices = v.ToArray(); }
-        public void SetTriangles(int[] t, int submesh) { triangles = t; }
         /// <summary>Joins the meshes, each moved by its transform matrix.</summary>
         public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices = true)
@@ -99,11 +81,6 @@ namespace UnityEngine
     {
         bool isEnabled = true;
         public Material sharedMaterial;
-        public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.FirstOrDefault(); } }
-        public int sortingOrder, sortingLayerID;
-        public string sortingLayerName = "Default";
-        public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
-        public bool isVisible { get { return isEnabled && gameObject.activeInHierarchy; } }
         /// <summary>Like Unity, reading material gives this renderer its own copy.</summary>
         public Material material
         {
@@ -111,7 +88,6 @@ namespace UnityEngine
             set { sharedMaterial = value; ownMaterial = true; }
         }
         bool ownMaterial;
-        public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
     public class MeshRenderer : Renderer { }
@@ -120,21 +96,15 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public float widthMultiplier = 1f, time = 5f, startWidth = 1f, endWidth;
-        public bool emitting = true;
         public int positionCount { get; private set; }
         public void Clear() { positionCount = 0; }
     }
     public class LineRenderer : Renderer
     {
         Vector3[] positions = new Vector3[2];
-        public float widthMultiplier = 1f, startWidth = 1f, endWidth = 1f;
-        public bool useWorldSpace = true;
-        public Color startColor = Color.white, endColor = Color.white;
         public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
-        public void SetPosition(int i, Vector3 p) { positions[i] = p; }
         public Vector3 GetPosition(int i) { return positions[i]; }
         public void SetPositions(Vector3[] ps) { for (int i = 0; i < Math.Min(ps.Length, positions.Length); i++) positions[i] = ps[i]; }
-        public int GetPositions(Vector3[] ps) { Array.Copy(positions, ps, Math.Min(ps.Length, positions.Length)); return positions.Length; }
     }
 
     public class Animator : Behaviour
@@ -143,57 +113,35 @@ namespace UnityEngine
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public readonly List<string> triggers = new List<string>();
         public string currentState;
-        public float speed = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController;
         public void SetTrigger(string n) { triggers.Add(n); parameters[n] = true; }
-        public void ResetTrigger(string n) { triggers.Remove(n); parameters.Remove(n); }
         public void SetBool(string n, bool v) { parameters[n] = v; }
-        public bool GetBool(string n) { return parameters.TryGetValue(n, out var v) && v is bool b && b; }
         public void SetFloat(string n, float v) { parameters[n] = v; }
-        public float GetFloat(string n) { return parameters.TryGetValue(n, out var v) && v is float f ? f : 0f; }
-        public void SetInteger(string n, int v) { parameters[n] = v; }
-        public int GetInteger(string n) { return parameters.TryGetValue(n, out var v) && v is int i ? i : 0; }
         public void Play(string state) { currentState = state; }
-        public void Play(string state, int layer) { currentState = state; }
         public void Play(string state, int layer, float normalizedTime) { currentState = state; }
-        public void Rebind() { parameters.Clear(); triggers.Clear(); currentState = null; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(currentState); }
     }
     public class RuntimeAnimatorController : Object { }
     public struct AnimatorStateInfo
     {
         readonly string state;
-        public AnimatorStateInfo(string state) { this.state = state; }
-        public bool IsName(string n) { return state == n; }
-        public float normalizedTime { get { return 1f; } }
-        public float length { get { return 0f; } }
     }
 
     public class ParticleSystem : Component
     {
         public MainModule main;
-        public EmissionModule emission;
         bool playing, paused;
         float startedAt;
-        public ParticleSystem() { main = new MainModule(); emission = new EmissionModule(); }
+        public ParticleSystem() { main = new MainModule(); }
         public bool isPlaying { get { return playing && !paused && (main.loop || Time.time - startedAt < main.duration + main.startLifetime.constant); } }
         public bool isPaused { get { return paused; } }
         public bool isStopped { get { return !playing || !main.loop && !paused && Time.time - startedAt >= main.duration + main.startLifetime.constant; } }
-        public bool IsAlive() { return !isStopped; }
         public bool IsAlive(bool withChildren) { return !isStopped; }
-        public int particleCount { get { return isPlaying ? 1 : 0; } }
         void Each(bool withChildren, Action<ParticleSystem> a) { if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) a(p); else a(this); }
         public void Play() { Play(true); }
         public void Play(bool withChildren) { Each(withChildren, p => { if (!p.paused) p.startedAt = Time.time; p.playing = true; p.paused = false; }); }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { Each(withChildren, p => { p.playing = false; p.paused = false; }); }
-        public void Stop(bool withChildren, ParticleSystemStopBehavior b) { Stop(withChildren); }
-        public void Pause() { Pause(true); }
         public void Pause(bool withChildren) { Each(withChildren, p => { if (p.playing) p.paused = true; }); }
-        public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
-        public void Simulate(float t) { }
 
         public struct MinMaxCurve
         {
@@ -211,12 +159,10 @@ namespace UnityEngine
         [Serializable]
         public class MainModule
         {
-            internal MainModule() { }
             public bool playOnAwake = true, loop;
             public float duration = 1f;
             public MinMaxCurve startLifetime = 1f, startSize = 1f, startSpeed = 1f;
             public MinMaxGradient startColor = Color.white;
-            public float simulationSpeed = 1f;
             public float startLifetimeMultiplier { get { return startLifetime.constant; } set { startLifetime.constant = value; } }
         }
         [Serializable]
@@ -227,21 +173,14 @@ namespace UnityEngine
     public static class RenderSettings
     {
         public static float fogStartDistance = 0f, fogEndDistance = 300f, fogDensity = 0.01f;
-        public static bool fog;
-        public static Color fogColor = Color.gray, ambientLight = Color.gray;
         public static Material skybox;
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawWireCube(Vector3 c, Vector3 s) { }
-        public static void DrawCube(Vector3 c, Vector3 s) { }
-        public static void DrawWireSphere(Vector3 c, float r) { }
-        public static void DrawSphere(Vector3 c, float r) { }
-        public static void DrawIcon(Vector3 c, string name) { }
     }
 
     public static class Graphics
@@ -249,14 +188,11 @@ namespace UnityEngine
         /// <summary>Meshes asked to be drawn in the current frame, counted for tests; nothing is drawn.</summary>
         public static int drawCalls;
         public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { drawCalls++; }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { drawCalls++; }
-        public static void Blit(Texture src, RenderTexture dst) { }
     }
 
     public class GUIContent
     {
         public string text;
-        public GUIContent() { }
         public GUIContent(string text) { this.text = text; }
     }
     public class GUIStyle
@@ -265,7 +201,6 @@ namespace UnityEngine
         public Font font;
         public bool wordWrap = true;
         public TextAnchor alignment;
-        public FontStyle fontStyle;
         public GUIStyleState normal = new GUIStyleState();
         public GUIStyle() { }
         public GUIStyle(GUIStyle other) { fontSize = other.fontSize; font = other.font; wordWrap = other.wordWrap; alignment = other.alignment; normal = new GUIStyleState { textColor = other.normal.textColor }; }
@@ -277,7 +212,6 @@ namespace UnityEngine
             int lines = (content.text ?? "").Split('\n').Sum(l => Math.Max(1, (l.Length + perLine - 1) / perLine));
             return lines * lineH;
         }
-        public Vector2 CalcSize(GUIContent content) { return new Vector2((content.text ?? "").Length * fontSize * 0.5f, fontSize * 1.2f); }
     }
     public class GUIStyleState { public Color textColor = Color.white; public Texture2D background; }
     public class GUISkin : Object { public GUIStyle label = new GUIStyle(), box = new GUIStyle(), button = new GUIStyle(); }
@@ -289,28 +223,15 @@ namespace UnityEngine
         /// <summary>Labels drawn in the current OnGUI pass: their text, for the host to print.</summary>
         public static readonly List<string> labels = new List<string>();
         public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static int depth { get; set; }
         public static GUISkin skin { get; set; } = new GUISkin();
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void Label(Rect r, string text) { labels.Add(text); }
         public static void Label(Rect r, string text, GUIStyle style) { labels.Add(text); }
         public static void Box(Rect r, string text) { labels.Add(text); }
-        public static bool Button(Rect r, string text) { labels.Add(text); return false; }
-        public static void DrawTexture(Rect r, Texture t) { }
     }
 
     public class Light : Behaviour { public Color color = Color.white; public float intensity = 1f, range = 10f; }
     public class AudioClip : Object { public float length; }
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
     }
 }

@@ -228,7 +228,6 @@ namespace UnityEngine
         readonly string content;
         public TextAsset(string text) { content = text; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
     }
 
     public static class Resources
@@ -248,12 +247,6 @@ namespace UnityEngine
             return o;
         }
         public static void UnloadAsset(Object asset) { foreach (var k in loaded.Where(p => p.Value == asset).Select(p => p.Key).ToArray()) loaded.Remove(k); }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'))).Where(o => o != null).ToArray();
-        }
         internal static void Reset() { loaded.Clear(); }
 
         static Object Read(string path, Type type)

@@ -32,14 +32,9 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
-        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
         public Vector3 TransformPoint(Vector3 p) { var w = localRot * Vector3.Scale(localScl, p) + localPos; return parentT == null ? w : parentT.TransformPoint(w); }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (parentT != null) p = parentT.InverseTransformPoint(p);
@@ -48,12 +43,8 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 
-        public void Translate(Vector3 t) { Translate(t, Space.Self); }
         public void Translate(Vector3 t, Space space) { position += space == Space.Self ? TransformDirection(t) : t; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
         public void Rotate(Vector3 euler, Space space)
         {
@@ -61,26 +52,11 @@ namespace UnityEngine
             if (space == Space.Self) localRotation = localRot * q; else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space space)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            if (space == Space.Self) localRotation = localRot * q; else rotation = q * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-        public void LookAt(Vector3 target) { var d = target - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int i) { return children[i]; }
-        public int GetSiblingIndex() { return parentT == null ? Engine.RootIndex(this) : parentT.children.IndexOf(this); }
         public void SetSiblingIndex(int i)
         {
             var list = parentT == null ? Engine.roots : parentT.children;
@@ -88,9 +64,6 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(i, list.Count)), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -120,7 +93,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string name) { return Find(name); }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -158,15 +130,12 @@ namespace UnityEngine
         public Vector2 sizeDelta = new Vector2(100, 100);
         /// <summary>The pivot's place from the anchors' point in the parent's rect (between the anchors, as the pivot divides the rect).</summary>
         public Vector2 anchoredPosition { get { return (Vector2)localPosition - AnchorPoint(); } set { var p = AnchorPoint() + value; localPosition = new Vector3(p.x, p.y, localPosition.z); } }
-        public Vector3 anchoredPosition3D { get { var a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); } set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); } }
         Vector2 AnchorPoint()
         {
             if (!(parentT is RectTransform p)) return Vector2.zero;
             var r = p.rect;
             return r.min + Vector2.Scale(r.size, min + Vector2.Scale(max - min, pivot));
         }
-        public Vector2 offsetMin { get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); } set { } }
-        public Vector2 offsetMax { get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); } set { } }
         /// <summary>sizeDelta plus the span between the anchors in the parent's rect, around the pivot.</summary>
         public Rect rect
         {
@@ -176,7 +145,6 @@ namespace UnityEngine
                 return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
             }
         }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
         public void GetWorldCorners(Vector3[] corners)
         {
             var r = rect;

@@ -50,8 +50,6 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
         List<UnityAction> L { get { return listeners ?? (listeners = new List<UnityAction>()); } }
         public void AddListener(UnityAction a) { L.Add(a); }
-        public void RemoveListener(UnityAction a) { L.Remove(a); }
-        public void RemoveAllListeners() { L.Clear(); }
         public void Invoke()
         {
             InvokePersistent(new object[0]);
@@ -65,8 +63,6 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         List<UnityAction<T0>> L { get { return listeners ?? (listeners = new List<UnityAction<T0>>()); } }
         public void AddListener(UnityAction<T0> a) { L.Add(a); }
-        public void RemoveListener(UnityAction<T0> a) { L.Remove(a); }
-        public void RemoveAllListeners() { L.Clear(); }
         public void Invoke(T0 arg)
         {
             InvokePersistent(new object[] { arg });
@@ -93,10 +89,8 @@ namespace UnityEngine.EventSystems
         public enum InputButton { Left, Right, Middle }
         public int pointerId, clickCount = 1;
         public Vector2 position, delta, pressPosition;
-        public InputButton button;
         public GameObject pointerPress, pointerEnter, pointerDrag, rawPointerPress;
         public bool dragging, eligibleForClick;
-        public GameObject pointerCurrentRaycast { get { return pointerEnter; } }
         public PointerEventData(EventSystem es) { }
     }
 
@@ -138,8 +132,6 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
         public int pixelDragThreshold = 10;
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
         readonly Dictionary<int, PointerEventData> pointers = new Dictionary<int, PointerEventData>();
 
         void OnEnable() { current = this; }
@@ -230,12 +222,7 @@ namespace UnityEngine
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public int sortingOrder;
         public bool overrideSorting;
-        public Camera worldCamera;
-        public float scaleFactor = 1f, planeDistance = 100f;
-        public static void ForceUpdateCanvases() { }
     }
     public class CanvasGroup : Behaviour
     {
@@ -257,13 +244,9 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public Material material;
         float crossFadeAlpha = 1f;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
         public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
-        /// <summary>The alpha the last CrossFadeAlpha is fading to; reached after its duration.</summary>
-        public float CrossFadeTarget { get { return crossFadeAlpha; } }
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
             crossFadeAlpha = alpha;
@@ -276,9 +259,6 @@ namespace UnityEngine.UI
             for (float t = 0; t < duration; t += Time.deltaTime) { cr.SetAlpha(Mathf.Lerp(from, to, t / duration)); yield return null; }
             cr.SetAlpha(to);
         }
-        public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) { color = target; }
-        public virtual void SetAllDirty() { }
-        public virtual void SetNativeSize() { }
     }
     public abstract class MaskableGraphic : Graphic { public bool maskable = true; }
 
@@ -287,16 +267,8 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         public Font font;
         public int fontSize = 14;
-        public FontStyle fontStyle;
         public TextAnchor alignment;
-        public bool resizeTextForBestFit, supportRichText = true;
-        public int resizeTextMinSize = 10, resizeTextMaxSize = 40;
-        public float lineSpacing = 1f;
-        public HorizontalWrapMode horizontalOverflow;
-        public VerticalWrapMode verticalOverflow;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public float preferredWidth { get { return m_Text.Length * fontSize * 0.5f; } }
-        public float preferredHeight { get { return fontSize * 1.2f * (m_Text.Count(c => c == '\n') + 1); } }
     }
     public enum HorizontalWrapMode { Wrap, Overflow }
     public enum VerticalWrapMode { Truncate, Overflow }
@@ -309,9 +281,7 @@ namespace UnityEngine.UI
         Sprite overrideSpriteValue;
         public Sprite overrideSprite { get { return overrideSpriteValue ?? sprite; } set { overrideSpriteValue = value; } }
         public Type type;
-        public FillMethod fillMethod;
         public float fillAmount = 1f;
-        public bool preserveAspect, fillClockwise = true;
     }
     public class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect = new Rect(0, 0, 1, 1); }
 
@@ -319,10 +289,8 @@ namespace UnityEngine.UI
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
         [SerializeField] bool m_Interactable = true;
-        public Transition transition = Transition.ColorTint;
         public Graphic targetGraphic;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         public Animator animator { get { return GetComponent<Animator>(); } }
         /// <summary>Interactable, and so are all canvas groups above it (up to one that ignores its parents).</summary>
         public virtual bool IsInteractable()
@@ -337,7 +305,6 @@ namespace UnityEngine.UI
         }
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -366,7 +333,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         public float minValue, maxValue = 1f;
         public bool wholeNumbers;
-        public RectTransform fillRect, handleRect;
         public SliderEvent onValueChanged = new SliderEvent();
         public float value
         {
@@ -379,7 +345,6 @@ namespace UnityEngine.UI
                 m_Value = v; onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue { get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
     }
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
@@ -389,7 +354,6 @@ namespace UnityEngine.UI
         public RectTransform content, viewport;
         public bool horizontal = true, vertical = true, inertia = true;
         public float decelerationRate = 0.135f, elasticity = 0.1f, scrollSensitivity = 1f;
-        public MovementType movementType = MovementType.Elastic;
         public Vector2 velocity;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         bool dragging;
@@ -410,7 +374,6 @@ namespace UnityEngine.UI
             get { if (content == null) return 0; float range = content.sizeDelta.x - (viewport != null ? viewport.sizeDelta.x : ((RectTransform)transform).sizeDelta.x); return range <= 0 ? 0 : -content.anchoredPosition.x / range; }
             set { if (content == null) return; float range = content.sizeDelta.x - (viewport != null ? viewport.sizeDelta.x : ((RectTransform)transform).sizeDelta.x); content.anchoredPosition = new Vector2(-value * Math.Max(0, range), content.anchoredPosition.y); }
         }
-        public void StopMovement() { velocity = Vector2.zero; }
 
         /// <summary>Measures velocity while dragged; carries on by inertia after.</summary>
         protected virtual void LateUpdate()
