@@ -84,10 +84,7 @@ namespace UnityEngine
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
     }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
 
     public class Camera : Behaviour
@@ -132,7 +129,6 @@ namespace UnityEngine
         public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
     }
 
-    public class RenderTexture : Texture { public RenderTexture(int w, int h, int d) { } }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
@@ -165,7 +161,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 a, Vector3 b, Color c, float duration = 0f) { }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
     public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Hungarian = 18, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
 
     public static class Application
@@ -206,7 +201,6 @@ namespace UnityEngine
         }
         internal static void ResetQuit() { HasQuit = false; }
     }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public struct LayerMask
     {
@@ -217,7 +211,4 @@ namespace UnityEngine
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
     }
 
-    public static class SystemInfo
-    {
-    }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics, enough for the game's calls: box, circle, polygon and edge
+// Stand-in for Unity's 2D physics, enough for the game's calls: box, circle and edge
 // colliders as world-space shapes; Collider2D.Cast (a swept test), OverlapPoint,
 // Physics2D.OverlapCircleNonAlloc, IsTouchingLayers and the OnCollision*2D messages.
 using System;
@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum ForceMode2D { Force, Impulse }
 
     public class Rigidbody2D : Component
     {
@@ -105,11 +104,6 @@ namespace UnityEngine
         }
     }
 
-    public class PolygonCollider2D : Collider2D
-    {
-        public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(-0.5f, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0.5f, -0.5f) };
-        internal override Vector2[] Shape() { return points.Select(p => (Vector2)transform.TransformPoint(p + offset)).ToArray(); }
-    }
 
     public class EdgeCollider2D : Collider2D
     {
@@ -118,7 +112,6 @@ namespace UnityEngine
         internal override Vector2[] Shape() { return points.Select(p => (Vector2)transform.TransformPoint(p + offset)).ToArray(); }
     }
 
-    public class PhysicsMaterial2D : Object { public float friction, bounciness; }
 
     static class Geometry
     {

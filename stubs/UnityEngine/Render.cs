@@ -91,7 +91,6 @@ namespace UnityEngine
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
     public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; public bool flipX, flipY; }
     public class TrailRenderer : Renderer
     {
@@ -118,11 +117,6 @@ namespace UnityEngine
         public void SetFloat(string n, float v) { parameters[n] = v; }
         public void Play(string state) { currentState = state; }
         public void Play(string state, int layer, float normalizedTime) { currentState = state; }
-    }
-    public class RuntimeAnimatorController : Object { }
-    public struct AnimatorStateInfo
-    {
-        readonly string state;
     }
 
     public class ParticleSystem : Component
@@ -165,10 +159,7 @@ namespace UnityEngine
             public MinMaxGradient startColor = Color.white;
             public float startLifetimeMultiplier { get { return startLifetime.constant; } set { startLifetime.constant = value; } }
         }
-        [Serializable]
-        public class EmissionModule { public bool enabled = true; public MinMaxCurve rateOverTime = 10f; }
     }
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
 
     public static class RenderSettings
     {
@@ -216,7 +207,6 @@ namespace UnityEngine
     public class GUIStyleState { public Color textColor = Color.white; public Texture2D background; }
     public class GUISkin : Object { public GUIStyle label = new GUIStyle(), box = new GUIStyle(), button = new GUIStyle(); }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public static class GUI
     {
@@ -229,9 +219,4 @@ namespace UnityEngine
         public static void Box(Rect r, string text) { labels.Add(text); }
     }
 
-    public class Light : Behaviour { public Color color = Color.white; public float intensity = 1f, range = 10f; }
-    public class AudioClip : Object { public float length; }
-    public class AudioSource : Behaviour
-    {
-    }
 }

@@ -151,6 +151,5 @@ namespace UnityEngine
             corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
             corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
         }
-        public enum Axis { Horizontal, Vertical }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>A listener set in the scene: a method on an object, with an optional argument. Copies of a prefab point at the copy.</summary>
     [Serializable]
@@ -86,7 +85,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData { public bool used; public void Use() { used = true; } }
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public int pointerId, clickCount = 1;
         public Vector2 position, delta, pressPosition;
         public GameObject pointerPress, pointerEnter, pointerDrag, rawPointerPress;
@@ -219,7 +217,6 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Canvas : Behaviour
     {
         public bool overrideSorting;
@@ -270,24 +267,19 @@ namespace UnityEngine.UI
         public TextAnchor alignment;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
 
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
         Sprite overrideSpriteValue;
         public Sprite overrideSprite { get { return overrideSpriteValue ?? sprite; } set { overrideSpriteValue = value; } }
         public Type type;
         public float fillAmount = 1f;
     }
-    public class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect = new Rect(0, 0, 1, 1); }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
         [SerializeField] bool m_Interactable = true;
         public Graphic targetGraphic;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
@@ -318,14 +310,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
-    {
-        [Serializable] public class ToggleEvent : Events.UnityEvent<bool> { }
-        [SerializeField] bool m_IsOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        public bool isOn { get { return m_IsOn; } set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
-        public void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
-    }
 
     public class Slider : Selectable
     {
@@ -349,7 +333,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
         [Serializable] public class ScrollRectEvent : Events.UnityEvent<Vector2> { }
         public RectTransform content, viewport;
         public bool horizontal = true, vertical = true, inertia = true;
@@ -393,9 +376,4 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-    public class RectMask2D : UIBehaviour { }
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution = new Vector2(1080, 1920); }
-    public class GraphicRaycaster : UIBehaviour { }
-    public class LayoutElement : UIBehaviour { public float minWidth, minHeight, preferredWidth, preferredHeight, flexibleWidth, flexibleHeight; }
 }
