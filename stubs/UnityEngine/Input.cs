@@ -129,7 +129,6 @@ namespace UnityEngine
         public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
     }
 
-
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
@@ -210,5 +209,4 @@ namespace UnityEngine
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "BG", "BG2", "Obstacle", "Pickup", "Food", "Death", "IgnoreCollision", "Sand", "Lava", "Acid" };
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
     }
-
 }

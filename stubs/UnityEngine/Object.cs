@@ -123,7 +123,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
 
-
         public static GameObject Find(string name) { return Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return Engine.AllGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
@@ -186,7 +185,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { invokes.Add(new Engine.Invocation { method = methodName, due = Time.time + time, repeat = -1 }); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
         public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
-
     }
 
     public class ScriptableObject : Object

@@ -104,14 +104,12 @@ namespace UnityEngine
         }
     }
 
-
     public class EdgeCollider2D : Collider2D
     {
         public Vector2[] points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
         internal override bool Closed { get { return false; } }
         internal override Vector2[] Shape() { return points.Select(p => (Vector2)transform.TransformPoint(p + offset)).ToArray(); }
     }
-
 
     static class Geometry
     {

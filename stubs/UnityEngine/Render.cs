@@ -218,5 +218,4 @@ namespace UnityEngine
         public static void Label(Rect r, string text, GUIStyle style) { labels.Add(text); }
         public static void Box(Rect r, string text) { labels.Add(text); }
     }
-
 }

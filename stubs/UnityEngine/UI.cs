@@ -310,7 +310,6 @@ namespace UnityEngine.UI
         }
     }
 
-
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : Events.UnityEvent<float> { }
@@ -375,5 +374,4 @@ namespace UnityEngine.UI
             prevPos = content.anchoredPosition;
         }
     }
-
 }
