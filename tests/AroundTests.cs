@@ -36,7 +36,7 @@ public class AroundTests
     static Play Round()
     {
         var p = new Play();
-        p.Do("tap FTUE_SkipAll", "frames 2", "tap PlayButton", "frames 3");
+        p.Do("tap FTUE_SkipAll", "tap PopupConfirm", "frames 2", "tap PlayButton", "frames 3");
         return p;
     }
 
@@ -114,7 +114,7 @@ public class AroundTests
         Debug.LogMessage += add;
         try { Assert.Contains(": ok", p.Do("tap DebugLogGameState")); } finally { Debug.LogMessage -= add; }
         Assert.Equal(new[] { "Current state: EOR", "Player state: Dead", "EOR UI: True", "Game UI: False" }, logs);
-        p.Do("tap MenuButton", "frames 2", "tap SettingsButton", "tap DebugRateMe", "frames 1", "tap PopupConfirm", "frames 1");
+        p.Do("tap MenuButton", "frames 2", "tap SettingsButton", "tap DebugRateMe", "frames 1");
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<PopupWindowContainer>(), c => c.popupId == PopupWindowContainer.PopupIDs.RateUsEnjoy);
         p.Do("tap DebugFramerate");
         Assert.False(Framerate.Instance.enabled);
