@@ -144,7 +144,7 @@ public static partial class Scene
     /// <summary>One tutorial screen: a child of the tutorial panel, hidden until shown.</summary>
     class Ftue
     {
-        public string key, next, title, message; public FTUEManager.BookmarkTriggerType start; public bool end, last, confirmCompletes, nextButton;
+        public string key, next, title, message; public FTUEManager.BookmarkTriggerType start; public bool end, last, confirmCompletes, nextButton, toEggs;
         public FB focus = FB.None; public FTUEManager.ArrowTypes arrow = FTUEManager.ArrowTypes.None; public string navEnabled;
     }
 
@@ -158,7 +158,7 @@ public static partial class Scene
             new Ftue { key = "FTUE_Intro_Welcome", start = A, next = "FTUE_Intro_TapToPlay", title = "Welcome!", message = "Eat smaller fish to grow. Keep away from bigger ones!", confirmCompletes = true },
             new Ftue { key = "FTUE_Intro_TapToPlay", end = true, focus = FB.PlayButton, arrow = down },
             new Ftue { key = "FTUE_Eggs_Eggsperience", start = S, end = true, title = "Eggsperience", message = "Every round fills your egg bar. Fill it to get an egg!", nextButton = true },
-            new Ftue { key = "FTUE_HatchEgg_EggReady", start = S, next = "FTUE_HatchEgg_TapHatchButton", title = "Your egg bar is full", message = "Claim your egg and hatch a new fish!", confirmCompletes = true, navEnabled = "false" },
+            new Ftue { key = "FTUE_HatchEgg_EggReady", start = S, next = "FTUE_HatchEgg_TapHatchButton", title = "Your egg bar is full", message = "Claim your egg and hatch a new fish!", confirmCompletes = true, navEnabled = "false", toEggs = true },
             new Ftue { key = "FTUE_HatchEgg_TapHatchButton", end = true, focus = FB.ClaimEgg, arrow = down, nextButton = true, navEnabled = "true" },
             new Ftue { key = "FTUE_Tank_GenerateCoins", start = S, next = "FTUE_Tank_CollectCoins", title = "Fish Tank", message = "Your fish earn coins in the tank.", confirmCompletes = true },
             new Ftue { key = "FTUE_Tank_CollectCoins", end = true, focus = FB.TankCollect, arrow = down },
@@ -166,6 +166,7 @@ public static partial class Scene
         };
         var mgr = panel.gameObject.AddComponent<FTUEManager>();
         var navToggle = panel.gameObject.AddComponent<FTUEDisableMainNav>();
+        var eorButtons = panel.gameObject.AddComponent<SetEORButtonsEnabled>();
         var hl = Obj("FTUE_Highlight", null, typeof(RectTransform), typeof(StickToOtherTransformsPosition));
         Set(hl.AddComponent<UI_FTUEHighlight>(), "followScript", hl.GetComponent<StickToOtherTransformsPosition>());
         Set(hl.GetComponent<UI_FTUEHighlight>(), "rectTransform", hl.transform);
@@ -185,7 +186,15 @@ public static partial class Scene
             if (f.confirmCompletes) s.OnConfirm.AddPersistentListener(notifier, "FuncToComplete");
             if (f.navEnabled != null) s.OnScreenEnable.AddPersistentListener(navToggle, "SetMainNavEnabled", f.navEnabled);
             if (f.nextButton) Btn("FTUE_Next", s.transform, 0, -300, notifier.FuncToComplete, 300);
-            Btn("FTUE_SkipAll", s.transform, 400, 880, notifier.SkipAll, 200, 100);
+            var skip = Btn("FTUE_SkipAll", s.transform, 400, 880, notifier.SkipAll, 200, 100);
+            // The egg step, shown on the end screen, holds its back and hatch buttons off and leads to the egg page.
+            if (f.toEggs)
+            {
+                s.OnScreenEnable.AddPersistentListener(eorButtons, "SetEnabled", "false");
+                s.OnConfirm.AddPersistentListener(notifier, "TransitionToHatchScreen");
+                s.OnConfirm.AddPersistentListener(eorButtons, "SetEnabled", "true");
+                skip.onClick.AddListener(() => eorButtons.SetEnabled(true));
+            }
         }
         foreach (var f in list) if (f.next != null) screens[f.key].screenToShowOnComplete = screens[f.next];
     }

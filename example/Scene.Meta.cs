@@ -19,6 +19,14 @@ public static partial class Scene
         return b;
     }
 
+    /// <summary>The button also moves the tank camera to a position.</summary>
+    static void CameraOnClick(Button b, CameraPositions position)
+    {
+        var cam = b.gameObject.AddComponent<TriggerFishtankCamera>();
+        cam.cameraPosition = position;
+        b.onClick.AddListener(cam.TriggerCameraPosition);
+    }
+
     static GameObject[] Marks(string name, Transform parent, int n, float y)
     {
         var a = new GameObject[n];
@@ -49,7 +57,9 @@ public static partial class Scene
                 : new Vector3(((int)p - 4) * 4, 0, -10);
         }
         Set(tank, "cameraLocatorContainer", locators);
-        Set(tank, "swimmingRect", new Rect(-8, -4, 16, 8));
+        // The fish swim in the tank page's view (the Fishtank locator, x = -16, half 4.5 by 8 units wide and high), in its
+        // upper part between the upgrade button and the top, clear of the buttons. The game moves the rect's centre to its position.
+        Set(tank, "swimmingRect", new Rect(-16, 3.9f, 7, 4.2f));
         tank.coinPFX = Prefab("CoinPFX", typeof(ParticleSystem)); tank.coinPFXMega = Prefab("CoinPFXMega", typeof(ParticleSystem));
         Set(tank, "minFishScale", 0.5f); Set(tank, "maxFishScale", 1.5f);
         tank.eggPrefabs = new GameObject[4];
@@ -129,6 +139,8 @@ public static partial class Scene
         Set(tui, "unlockButton", unlock); Set(tui, "tankLevelText", TL("TankLevel", 0, 800));
         Set(tui, "upgradePanel", upgrade.gameObject.AddComponent<Animator>()); Set(tui, "previewPanel", preview.gameObject.AddComponent<Animator>());
         Set(tui, "skinNameText", Label("SkinName", preview, 0, 100, "")); Set(tui, "skinPriceText", Label("SkinPrice", preview, 0, 0, ""));
+        CameraOnClick(Btn("TankCloseButton", tp, -420, 850, tui.TurnOffFishTank, 150, 100), CameraPositions.MainMenu);
+        CameraOnClick(Btn("TankEggsButton", tp, 420, 850, tui.OpenHatchUI, 150, 100), CameraPositions.Eggs);
 
         // Egg screen: the egg bar and the claim button.
         var ep = PanelObj(PanelID.Egg);
@@ -142,6 +154,8 @@ public static partial class Scene
         Set(eggs, "claimButton", claim.gameObject); Set(eggs, "progressBar", bar.gameObject);
         Set(eggs, "infoPanel", Label("EggInfo", ep, 0, 500, "Hatch eggs to find new fish!", 800).gameObject);
         Set(eggs, "unlockButton", claim.gameObject);
+        Btn("EggBackButton", ep, -420, 850, eggs.TurnOffFishTank, 150, 100);
+        Btn("EggHatchButton", ep, 420, 850, eggs.OpenHatchUI, 150, 100);
 
         // Hatch screen: the egg of its rarity, its timer, hatch and speed-up buttons.
         var hp = PanelObj(PanelID.HatchScreen);

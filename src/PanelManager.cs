@@ -2,7 +2,8 @@
  * Turns screens (Panels, found in the scene by id, inactive ones included) on and off, and keeps
  * the path of screens left through SwitchToScreen / EnableOnlyScreen(s) so NavigateBack and
  * ReturnToScreen can go back along it. The path never holds the current screen or a screen twice,
- * so going back and forth between two screens does not grow it.
+ * so going back and forth between two screens does not grow it. A page of the ScreenScroller that
+ * these calls go to is also scrolled into view.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -98,6 +99,16 @@ public class PanelManager
         SetScreenActive(id, true);
     }
 
+    /// <summary>
+    /// Turns a screen on and, when it is one of the scroller's pages, makes it the current page.
+    /// </summary>
+    void ShowScreen(PanelID id)
+    {
+        EnableScreen(id);
+        ScreenScroller scroller = ScreenScroller.Instance;
+        if (scroller != null && scroller.scrollPanelList.Exists(p => p.id == id)) scroller.SetCurrentPanel(id);
+    }
+
     public void DisableScreen(PanelID id)
     {
         SetScreenActive(id, false);
@@ -116,7 +127,7 @@ public class PanelManager
     public void SwitchToScreen(PanelID from, PanelID to)
     {
         DisableScreen(from);
-        EnableScreen(to);
+        ShowScreen(to);
         MoveTo(from, to);
     }
 
@@ -162,7 +173,7 @@ public class PanelManager
         path.RemoveAt(path.Count - 1);
 
         if (current.HasValue) DisableScreen(current.Value);
-        EnableScreen(previous);
+        ShowScreen(previous);
         current = previous;
         return previous;
     }
@@ -174,7 +185,7 @@ public class PanelManager
     public void ReturnToScreen(PanelID id)
     {
         if (current.HasValue && current.Value != id) DisableScreen(current.Value);
-        EnableScreen(id);
+        ShowScreen(id);
         if (!Truncate(id)) path.Clear();
         current = id;
     }

@@ -139,4 +139,25 @@ public class MenuTests
         Assert.False(FTUEManager.instance.ShowScreenIfNecessary("FTUE_Feeding_FeedFish"));
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void Job13_TutorialEggStepLeadsFromTheEndScreenToTheEggs()
+    {
+        using var p = Fresh(false);
+        p.Do("tap PopupConfirm", "frames 5", "tap PlayButton", "frames 3");
+        Player.instance.Die();
+        p.Do("wait 2", "tap PopupConfirm", "frames 120", "tap FTUE_Next", "tap RestartButton", "frames 3");
+        Player.instance.Die();
+        var o = p.Do("wait 2", "show", "tap MenuButton");
+        Assert.Contains("Your egg bar is full", o);
+        Assert.Contains("tap MenuButton: the button is not interactable", o);
+        p.Do("tap PopupConfirm", "frames 60");
+        Assert.False(PanelManager.Instance.IsScreenEnabled(PanelID.EOR));
+        Assert.Equal(PanelID.Egg, ScreenScroller.Instance.GetCurrentPanel());
+        p.Do("tap ClaimEggButton", "frames 30", "tap FTUE_Next", "tap PlayButton", "frames 60", "tap PlayButton", "frames 3");
+        Player.instance.Die();
+        Assert.Contains("tap HatchButton: ok", p.Do("wait 2", "tap HatchButton"));
+        Assert.Equal(1, FishTank.instance.GetEggCount());
+        Assert.Empty(Debug.Errors);
+    }
 }

@@ -119,6 +119,24 @@ public class MetaTests
     }
 
     [Fact]
+    public void Tank_PageButtonsScrollToThePagesTheyName()
+    {
+        using var p = Fresh();
+        p.Do("tap Nav_FishTank", "frames 90", "tap TankEggsButton", "frames 60");
+        Assert.Equal(PanelID.Egg, ScreenScroller.Instance.GetCurrentPanel());
+        p.Do("tap EggHatchButton", "frames 2");
+        Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.HatchScreen));
+        // Closing the hatch screen goes back along the path to the tank page, and the egg page's back button too.
+        p.Do("tap HatchCloseButton", "frames 60");
+        Assert.Equal(PanelID.FishTank, ScreenScroller.Instance.GetCurrentPanel());
+        p.Do("tap TankEggsButton", "frames 60", "tap EggBackButton", "frames 60");
+        Assert.Equal(PanelID.FishTank, ScreenScroller.Instance.GetCurrentPanel());
+        p.Do("tap TankCloseButton", "frames 120");
+        Assert.Equal(PanelID.MainMenu, ScreenScroller.Instance.GetCurrentPanel());
+        Assert.Equal(GameObject.Find("Cam_MainMenu").transform.position.x, FishTank.instance.cam.transform.position.x, 1);
+    }
+
+    [Fact]
     public void Job12_BuyFoodAndFeedUntilEvolved()
     {
         using var p = Fresh();
@@ -138,13 +156,13 @@ public class MetaTests
         // In the tank, a tap on the fish collects its coins and a second one opens the feeding strip for it.
         p.Do("tap LevelUpContinue", "tap Nav_FishTank", "frames 90");
         fish.ForceLastCollectionTime(TimeValidator.Instance.GetRealTime().AddMinutes(-10));
-        for (int i = 0; i < 200 && !InView(fish.transform.position); i++) p.Do("frames 5");
+        Assert.True(InView(fish.transform.position));
         TapWorld(p, fish.transform.position);
         Assert.Equal(610, Inventory.Currencies.Get(C.Coins));
         TapWorld(p, fish.transform.position);
-        Assert.True(PanelManager.Instance.IsScreenEnabled(PanelID.Shop));
-        // The strip lies on the shop page, which the nav bar scrolls to.
-        Assert.Contains("FeedFishName=\"Clownfish\"", p.Do("tap Nav_Shop", "frames 60", "show"));
+        // The second tap scrolls the shop page, which holds the strip, into view.
+        Assert.Contains("FeedFishName=\"Clownfish\"", p.Do("frames 60", "show"));
+        Assert.Equal(PanelID.Shop, ScreenScroller.Instance.GetCurrentPanel());
         // 40 of the amount slider's 100 feeds the next evolution's 40 food: the bar fills and the fish evolves.
         var c = new Vector3[4];
         ((Component)Scene.Get(UpgradeUI.instance, "amountSlider")).GetComponent<RectTransform>().GetWorldCorners(c);
