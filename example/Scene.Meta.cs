@@ -57,7 +57,7 @@ public static partial class Scene
                 : new Vector3(((int)p - 4) * 4, 0, -10);
         }
         Set(tank, "cameraLocatorContainer", locators);
-        // The fish swim in the tank page's view (the Fishtank locator, x = -16, half 4.5 by 8 units wide and high), in its
+        // The fish swim in the tank page's view (the Fishtank locator at x = -16 sees 9 by 16 units at size 8), in its
         // upper part between the upgrade button and the top, clear of the buttons. The game moves the rect's centre to its position.
         Set(tank, "swimmingRect", new Rect(-16, 3.9f, 7, 4.2f));
         tank.coinPFX = Prefab("CoinPFX", typeof(ParticleSystem)); tank.coinPFXMega = Prefab("CoinPFXMega", typeof(ParticleSystem));
