@@ -47,9 +47,7 @@ public static partial class Scene
             nb = b.gameObject.AddComponent<UIMainNavButton>();
             nb.button = b; nb.targetPanelID = id;
             b.gameObject.AddComponent<Animator>();
-            var cam = b.gameObject.AddComponent<TriggerFishtankCamera>();
-            cam.cameraPosition = pageCameras[i];
-            b.onClick.AddListener(cam.TriggerCameraPosition);
+            CameraOnClick(b, pageCameras[i]);
             var text = id == PanelID.MainMenu ? "Play" : id == PanelID.Egg ? "Eggs" : id == PanelID.FishTank ? "Fish Tank" : id.ToString();
             if (id == PanelID.CharacterSelect) Label("Label", b.transform, 0, 0, text, 200);
             else LocLabel("Label", b.transform, 0, 0, text, 200);
