@@ -97,6 +97,8 @@ public class AdManager : MonoBehaviour
 			HZIncentivizedAd.Show(); 
 		else
 			failedToShowAdCallback?.Invoke();
+		// This request is answered: a later fetch failure only fetches again.
+		failedToShowAdCallback = null;
     }
 
 	public static void ShowIntersitialAd ( Action AdShownCallback = null, Action AdFailCallback = null )
@@ -153,6 +155,8 @@ public class AdManager : MonoBehaviour
 				HZInterstitialAd.Show ();
 			else
 				AdFailCallback?.Invoke ();
+			// This request is answered: a later fetch failure only fetches again.
+			AdFailCallback = null;
 		} else {
 			AdShownCallback?.Invoke ();
 		}

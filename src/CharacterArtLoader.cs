@@ -98,15 +98,16 @@ public class CharacterArtLoader : MonoBehaviour
         CharacterLoaderScriptable[] finalValues = list.ToArray();
         System.Array.Sort<CharacterLoaderScriptable>(finalValues, (x, y) =>
         {
-            return x.lockState == CharacterLockState.Unlocked ? 1 : y.lockState == CharacterLockState.Unlocked ? -1 : 0;
+            return (x.lockState == CharacterLockState.Unlocked).CompareTo(y.lockState == CharacterLockState.Unlocked);
         });
-        return list.ToArray();
+        return finalValues;
     }
 
     static Dictionary<Egg.Rarity, List<string>> lockedCharacters = new Dictionary<Egg.Rarity, List<string>>();
     public static void UnlockedCharacter(string charName, Egg.Rarity characterRarity)
     {
-        lockedCharacters[characterRarity].Remove(charName);
+        if (lockedCharacters.ContainsKey(characterRarity))
+            lockedCharacters[characterRarity].Remove(charName);
     }
 
     public static void UnlockedCharacter(string charName)

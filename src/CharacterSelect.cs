@@ -260,7 +260,7 @@ public class CharacterSelect : MonoBehaviour
         for (int i = 0; i < length; i++)
         {
             //Destroy Children
-            if (contentParent.GetChild(length - 1 - i) != fishScrollItem)
+            if (contentParent.GetChild(length - 1 - i).gameObject != fishScrollItem)
                 DestroyImmediate(contentParent.GetChild(length - 1 - i).gameObject);
         }
 

@@ -43,7 +43,7 @@ public class DebugConsole : MonoBehaviour
     /// <summary>
     /// Where to draw the log on screen.
     /// </summary>
-    Rect m_rect = new Rect(PaddingX, PaddingY, Screen.width - (PaddingX * 2), Screen.height - (PaddingY * 2));
+    Rect m_rect;
 
     int m_maxCount;
 
@@ -147,6 +147,7 @@ public class DebugConsole : MonoBehaviour
 
     void Awake()
     {
+        m_rect = new Rect(PaddingX, PaddingY, Screen.width - (PaddingX * 2), Screen.height - (PaddingY * 2));
         if (s_instance != null)
         {
             Destroy(this);

@@ -36,7 +36,7 @@ public class Egg
 	/// <returns>The JSON representation of the egg.</returns>
 	public string Serialize()
 	{
-		unlockTimeStr = unlockTime.ToString();
+		unlockTimeStr = unlockTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		return JsonUtility.ToJson(this);
 	}
 
@@ -46,7 +46,7 @@ public class Egg
 	public void Init()
 	{
 		//Internally, sets the unlocking time based on the rarity and a saved string.
-		unlockTime = DateTime.Parse(unlockTimeStr);
+		unlockTime = DateTime.Parse(unlockTimeStr, System.Globalization.CultureInfo.InvariantCulture);
 		//Takes into account when players quit the game, and the time already passed.
 		if ((unlockTime - TimeValidator.Instance.GetRealTime()).TotalMinutes > SettingsContainer.Get.unlockTimers[(int)eggRarity])
         {

@@ -318,8 +318,8 @@ public class FishTank : MonoBehaviour {
         targetPos = cameraLocators[currentIndex].transform.position;
         nextPos = cameraLocators[offset > 0f ? currentIndex + 1 : currentIndex - 1].transform.position;
 
-        cameraPos.x = Mathf.LerpUnclamped(targetPos.x, nextPos.x, offset);
-        cameraPos.y = Mathf.Lerp(targetPos.y, nextPos.y, offset);
+        cameraPos.x = Mathf.LerpUnclamped(targetPos.x, nextPos.x, Mathf.Abs(offset));
+        cameraPos.y = Mathf.Lerp(targetPos.y, nextPos.y, Mathf.Abs(offset));
 
         cameraTrans.position = cameraPos;
     }

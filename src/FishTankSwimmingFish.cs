@@ -114,7 +114,7 @@ public class FishTankSwimmingFish : MonoBehaviour {
             if (m_col.OverlapPoint(tank.cam.ScreenToWorldPoint(InputHandler.GetTouchPos())))
             {
                 Debug.Log("Released on " + charArt.name);
-                int minutes = (int)(TimeValidator.Instance.GetRealTime() - lastCollectionTime).TotalMinutes;
+                int minutes = RetrieveCoins();
                 if (minutes > 0)
                 {
                     Inventory.Currencies.Add(Inventory.CurrencyTypes.Coins, minutes, false);
@@ -263,7 +263,7 @@ public class FishTankSwimmingFish : MonoBehaviour {
         SaveData saveData = new SaveData();
         saveData.level = level;
         saveData.fishFoodUsed = fishFoodUsed;
-        saveData.lastCollectTime = lastCollectionTime.ToString();
+        saveData.lastCollectTime = lastCollectionTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         PlayerPrefs.SetString(charArt.name + "_ZenStats", JsonUtility.ToJson(saveData));
         PlayerPrefs.SetInt(charArt.name.ToLower() + "_Level", level);
@@ -281,7 +281,7 @@ public class FishTankSwimmingFish : MonoBehaviour {
             
             level = loadData.level;
             fishFoodUsed = loadData.fishFoodUsed;
-            lastCollectionTime = System.DateTime.Parse(loadData.lastCollectTime);
+            lastCollectionTime = System.DateTime.Parse(loadData.lastCollectTime, System.Globalization.CultureInfo.InvariantCulture);
             if (lastCollectionTime == System.DateTime.MinValue)
             {
                 Debug.LogError("Invalid collection time in FishTankSwimmingFish.LoadFishState");

@@ -190,7 +190,11 @@ public class GameController : MonoBehaviour {
         Debug.Log("Popping state!");
         if (stateStack.Count > 0)
         {
+            int depth = stateStack.Count - 1;
             currentState = stateStack.Pop();
+            // Going back pushes nothing: the setter's push of the state being left is taken off again.
+            while (stateStack.Count > depth)
+                stateStack.Pop();
         }
     }
 }

@@ -48,6 +48,13 @@ public class JoyStick : MonoBehaviour
         movementRect = foregroundJoystick.parent.GetComponent<RectTransform>().rect.size * 0.5f;
     }
 
+    void OnDestroy()
+    {
+        InputHandler.onTouchMove -= UpdateJoystick;
+        InputHandler.onTouchUp -= DisableThumbstick;
+        InputHandler.onTouchDown -= EnableThumbstick;
+    }
+
     public void ForceFoystickValue(Vector2 dir) {
         touchStart -= IcyUtils.ScaleVec(dir, screenRes) * 0.5f;
     }

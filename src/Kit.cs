@@ -65,14 +65,14 @@ public class Kit : MonoBehaviour
                 sumOfValid      +=  spawnSetup.percentArr[i];
             }
         }
-        while (sumOfValid != 100) {
+        while (sumOfValid != 100 && spawnLevel != 0) {
             int modAmount = sumOfValid > 100 ? -1 : 1;
 
             for (int i = 0; i < SpawnPercentages.LEVELCOUNT; ++i)
             {
                 if ((spawnLevel & (1 << i)) != 0)
                 {
-                    if (spawnSetup.percentArr[i] > 1) {
+                    if (modAmount > 0 || spawnSetup.percentArr[i] > 1) {
                         sumOfValid      += modAmount;
                         spawnSetup.percentArr[i] += modAmount;
 

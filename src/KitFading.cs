@@ -44,6 +44,11 @@ public class Fader
 
         Graphics.DrawMesh( combinedMesh, pos, rot, sharedMat, LayerMask.NameToLayer( "BG" ) );
         fadeTimer += Time.deltaTime;
+        if ( fadeTimer > totalFadeTime ) {
+            // The fade is over: its material copy and combined mesh go with it.
+            GameObject.Destroy( sharedMat );
+            GameObject.Destroy( combinedMesh );
+        }
         return fadeTimer > totalFadeTime;
     }
 }

@@ -203,7 +203,7 @@ public class KitManager : MonoBehaviour
             newKit.defaultKit = true;
         }
 
-        newKit.kitLevel = Mathf.FloorToInt(Player.instance.level / Player.instance.majorTransformationIntervals);
+        newKit.kitLevel = levelIndex;
         newKit.enabled = true;
 
         newKit.SetSpawnerStatus(true);

@@ -70,6 +70,8 @@ public class Leaderboards : MonoBehaviour
         if ( GooglePlayGames.PlayGamesPlatform.Instance != null && GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated( ) ) {
             GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI( androidLeaderboardID );
         } else {
+            // Asked for by the player: sign-in is tried again even after a failed one.
+            PlayerPrefs.DeleteKey( "GameCenterFailedAuth" );
             Init( );
         }
 #else
@@ -89,6 +91,7 @@ public class Leaderboards : MonoBehaviour
         if ( Social.localUser.authenticated ) {
             Social.ReportScore( _score, leaderboardID, HighScoreCheck );
         } else {
+            PlayerPrefs.DeleteKey( "GameCenterFailedAuth" );
             Init( );
         }
     }
@@ -133,7 +136,8 @@ public class Leaderboards : MonoBehaviour
 
 #if UNITY_ANDROID
         GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(achievementID, value, (bool success) => {
-            PlayerPrefs.SetInt("achievement_" + newAchievement.ToString(), 1);
+            if (success)
+                PlayerPrefs.SetInt("achievement_" + newAchievement.ToString(), 1);
 
         });
 
@@ -149,6 +153,7 @@ public class Leaderboards : MonoBehaviour
         if ( GooglePlayGames.PlayGamesPlatform.Instance != null && GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated( ) ) {
             GooglePlayGames.PlayGamesPlatform.Instance.ShowAchievementsUI( );
         } else {
+            PlayerPrefs.DeleteKey( "GameCenterFailedAuth" );
             Init( );
         }
 #else

@@ -116,6 +116,8 @@ public class LevelBasedObject : Entity
                 for(int k=0, l=lbo.meshFilters.Length;k<l;++k)
                     meshesToFade.Add(lbo.meshFilters[k]);
 
+                // The fade moves back from where the object stands, as StartFade sets it.
+                lbo.localFadeLastPos = lbo.localFadeStart = lbo.transform.localPosition;
                 lbo.OnFadeEnd();
             }
         }

@@ -261,6 +261,16 @@ public class Player : Entity {
 
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        JoyStick.OnAxisChange -= ModifyWantedVelocity;
+        OnHealthChanged -= HealthChanged;
+        InputHandler.onTouchUp -= StartBoost;
+        InputHandler.onTouchPersist -= UpdateBoost;
+        InputHandler.onTouchDown -= StopBoost;
+    }
+
     private void UpdateBoost()
     {
         currentBoostTime += Time.deltaTime;

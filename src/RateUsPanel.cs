@@ -20,11 +20,11 @@ public class RateUsPanel : MonoBehaviour
     {
         instance = this;
         // A missing key leaves timeToDisplayNext at DateTime.MinValue. The string is parsed with
-        // the current culture, the same culture ToString uses in ScheduleNextPopup.
+        // the invariant culture, the same culture ToString uses in ScheduleNextPopup.
         string nextDt = PlayerPrefs.GetString("TimeForNextRateUsPopup", string.Empty);
         if (!string.IsNullOrEmpty(nextDt))
         {
-            timeToDisplayNext = DateTime.Parse(nextDt);
+            timeToDisplayNext = DateTime.Parse(nextDt, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
@@ -73,6 +73,6 @@ public class RateUsPanel : MonoBehaviour
     {
         // Saved without PlayerPrefs.Save and without updating timeToDisplayNext; the new time is
         // only read back in the next Awake.
-        PlayerPrefs.SetString("TimeForNextRateUsPopup", TimeValidator.Instance.GetRealTime().Add(TimeSpan.FromHours(hoursAfterPressingLater)).ToString());
+        PlayerPrefs.SetString("TimeForNextRateUsPopup", TimeValidator.Instance.GetRealTime().Add(TimeSpan.FromHours(hoursAfterPressingLater)).ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 }

@@ -11,8 +11,10 @@ public class UI_FTUEMapButton : MonoBehaviour {
   void Awake()
   {
     RectTransform rectTrans = GetComponent<RectTransform>();
-    highlightLocator = rectTrans;
-    arrowLocator = rectTrans;
+    if (highlightLocator == null)
+      highlightLocator = rectTrans;
+    if (arrowLocator == null)
+      arrowLocator = rectTrans;
     FTUEManager.instance.SubscribeFUTEMapButton(buttonToMap, this);
   }
 }

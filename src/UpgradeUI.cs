@@ -3,7 +3,7 @@
  * food purchases that feed it. AddFishToUpgradeUI clones a placeholder for each fish and resizes
  * the strip. The scroll snap then reports the visible index to UpdateFishInfo, which sets
  * selectedFish and currIndex. Update eases the fill slider toward targetPercentage; once both
- * reach 1, it calls LevelUpFishButton, which evolves the fish and rebuilds its art at the same
+ * reach 1 for a fish below its last art level, it calls LevelUpFishButton, which evolves the fish and rebuilds its art at the same
  * index. addedFish and addedArt are parallel lists that share indices.
  */
 using UnityEngine;
@@ -60,8 +60,8 @@ public class UpgradeUI : MonoBehaviour
             fillImage.value = Mathf.MoveTowards(fillImage.value, targetPercentage, 0.05f);
         }
 
-        // Checked every frame, so the level-up runs on each frame in which both conditions hold.
-        if (targetPercentage >= 1 && Mathf.Approximately(1, fillImage.value))
+        // Checked every frame; a fish at the last art level keeps a full bar and does not level up.
+        if (targetPercentage >= 1 && Mathf.Approximately(1, fillImage.value) && selectedFish.level < selectedFish.CharArt.artObj.characterArtLevels.Length)
         {
             LevelUpFishButton();
         }
@@ -129,14 +129,20 @@ public class UpgradeUI : MonoBehaviour
         int levelMax = selectedFish.CharArt.artObj.characterArtLevels.Length;
         UpdateSlider();
 
-        // A fish at the last art level gets a full bar and no buy or evolve button. Below the cap,
-        // this method leaves the buttons as they were.
+        // A fish at the last art level gets a full bar and no buy or evolve button; one below the
+        // cap gets them back.
         if (level >= levelMax)
         {
             buyButton.enabled = false;
             targetPercentage = 1;
             evolveButton.SetActive(false);
             buyButton.gameObject.SetActive(false);
+        }
+        else
+        {
+            buyButton.enabled = true;
+            evolveButton.SetActive(true);
+            buyButton.gameObject.SetActive(true);
         }
 
         currIndex = index;
@@ -171,9 +177,8 @@ public class UpgradeUI : MonoBehaviour
 
         selectedFish = _selectedFish;
 
-        // This call replaces selectedFish with the fish at currIndex, the last index the scroll
-        // snap reported, not necessarily the argument.
-        UpdateFishInfo(currIndex);
+        // Scrolls the strip to the given fish; the scroll snap hands its index to UpdateFishInfo.
+        scrollSnap.SetScrollPos(addedFish.IndexOf(selectedFish));
     }
 
     public void LevelUpFishButton()

@@ -25,6 +25,7 @@ public class WhiteFlash : MonoBehaviour
     public void Flash(float time)
     {
         m_whiteFlashImg.color = Color.white;
+        m_whiteFlashImg.canvasRenderer.SetAlpha(1);
         // Passing false for ignoreTimeScale makes the fade follow scaled time, so it pauses while
         // the time scale is 0.
         m_whiteFlashImg.CrossFadeAlpha(0, time, false);
@@ -33,6 +34,7 @@ public class WhiteFlash : MonoBehaviour
     public void FlashColour(float time, Color _col)
     {
         m_whiteFlashImg.color = _col;
+        m_whiteFlashImg.canvasRenderer.SetAlpha(1);
         m_whiteFlashImg.CrossFadeAlpha(0, time, false);
     }
 

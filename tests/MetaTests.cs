@@ -158,7 +158,7 @@ public class MetaTests
         fish.ForceLastCollectionTime(TimeValidator.Instance.GetRealTime().AddMinutes(-10));
         Assert.True(InView(fish.transform.position));
         TapWorld(p, fish.transform.position);
-        Assert.Equal(610, Inventory.Currencies.Get(C.Coins));
+        Assert.Equal(620, Inventory.Currencies.Get(C.Coins)); // 10 minutes at level 3's 2 coins a minute
         TapWorld(p, fish.transform.position);
         // The second tap scrolls the shop page, which holds the strip, into view.
         Assert.Contains("FeedFishName=\"Clownfish\"", p.Do("frames 60", "show"));

@@ -79,21 +79,21 @@ public class PopupTests
     }
 
     [Fact]
-    public void Job16_SignInFailsOnceThenIsSkipped()
+    public void Job16_SignInFailsOnceThenIsSkippedUntilAskedFor()
     {
         Play start = null;
         var first = Logs(() => { start = Start(); start.Do("quit"); });
         using var _ = start;
         Assert.Contains(first, l => l.StartsWith("Failed to authenticate"));
-        var second = Logs(() =>
-        {
-            using var p = Start(start.PrefsFile);
-            p.Do("tap SettingsButton", "tap LeaderboardsButton", "tap AchievementsButton");
-            Leaderboards.instance.PostScore(120);
-        });
+        Play p = null;
+        var second = Logs(() => { p = Start(start.PrefsFile); Leaderboards.instance.PostScore(120); });
+        using var again = p;
         Assert.DoesNotContain(second, l => l.StartsWith("Failed to authenticate"));
-        Assert.Contains("Showing leaderboards - Authentication status: False", second);
         Assert.DoesNotContain(second, l => l.Contains("score submission"));
+        // The player's tap on the leaderboards or achievements signs in again.
+        foreach (var button in new[] { "LeaderboardsButton", "AchievementsButton" })
+            Assert.Contains(Logs(() => p.Do("tap SettingsButton", "tap " + button)), l => l.StartsWith("Failed to authenticate"));
+        Assert.Equal(1, PlayerPrefs.GetInt("GameCenterFailedAuth"));
         Assert.Empty(Debug.Errors);
     }
 
