@@ -1,8 +1,11 @@
 // Jobs 10, 11 and 12 from the start: eggs, the fish tank, fish food and feeding.
 using System;
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using C = Inventory.CurrencyTypes;
+using Object = UnityEngine.Object;
 
 public class MetaTests
 {
@@ -177,6 +180,61 @@ public class MetaTests
         Assert.Equal(fish.level, FishTank.instance.GetTankFish(0).level);
         Assert.Equal(40, Inventory.Currencies.Get(C.FishFood));
         Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void Feeding_StripFollowsTheTappedFishAndStopsAtTheLastLevel()
+    {
+        using var p = Fresh();
+        CharacterSelect.AddUnlockedCharacter("Shark", Egg.Rarity.Rare);
+        PlayerPrefs.SetString("Shark_ZenStats", "{\"level\":18,\"fishFoodUsed\":0,\"lastCollectTime\":\"" + TimeValidator.Instance.GetRealTime().ToString(CultureInfo.InvariantCulture) + "\"}");
+        p.Do("pause");
+        using var again = new Play(p.PrefsFile);
+        again.Do("tap FTUE_SkipAll", "tap PopupConfirm", "tap Nav_FishTank", "frames 90");
+        FishTankSwimmingFish Tank(string name) => Object.FindObjectsOfType<FishTankSwimmingFish>().Single(f => f.CharArt.name == name);
+        var shark = Tank("Shark");
+        TapWorld(again, shark.transform.position);
+        TapWorld(again, shark.transform.position);
+        var shown = again.Do("frames 60", "show");
+        Assert.Contains("FeedFishName=\"Shark\"", shown);
+        Assert.DoesNotContain("FeedStripButton", shown);
+        // A full bar at the last level evolves nothing and shows no level-up.
+        Assert.Equal(18, shark.level);
+        Assert.DoesNotContain("FishLevelUpContinue", shown);
+        again.Do("tap Nav_FishTank", "frames 90");
+        var clown = Tank("Clownfish");
+        // A tap takes every fish under it: the clownfish is tapped where the big shark is not.
+        for (int i = 0; i < 100 && (shark.GetComponent<Collider2D>().OverlapPoint(clown.transform.position) || !InView(clown.transform.position)); i++) again.Do("frames 6");
+        TapWorld(again, clown.transform.position);
+        TapWorld(again, clown.transform.position);
+        shown = again.Do("frames 60", "show");
+        Assert.Contains("FeedFishName=\"Clownfish\"", shown);
+        Assert.Contains("FeedStripButton", shown);
+        Assert.Equal(1, clown.level);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void Tank_FishAndEggTimesOutliveACultureChange()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            using var p = Fresh();
+            PlayerPrefs.SetInt("EggsUnlocked", 2); // Rare: 120 minutes
+            Inventory.Currencies.Set(C.EggEXP, 500);
+            p.Do("tap Nav_Egg", "frames 30", "tap ClaimEggButton", "frames 2");
+            FishTank.instance.GetTankFish(0).ForceLastCollectionTime(TimeValidator.Instance.GetRealTime().AddMinutes(-30));
+            FishTank.instance.GetTankFish(0).SaveFishState();
+            p.Do("pause");
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            using var again = new Play(p.PrefsFile);
+            Assert.Equal(30, FishTank.instance.GetTankFish(0).RetrieveCoins());
+            Assert.InRange((FishTank.instance.GetEgg(0).unlockTime - TimeValidator.Instance.GetRealTime()).TotalMinutes, 118, 121);
+            Assert.Empty(Debug.Errors);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     /// <summary>On the screen through the tank camera, and clear of the UI.</summary>

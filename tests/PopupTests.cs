@@ -219,7 +219,7 @@ public class PopupTests
 
         using var later = Start(p.PrefsFile);
         Assert.False(RateUsPanel.instance.ShouldShow());
-        PlayerPrefs.SetString("TimeForNextRateUsPopup", DateTime.Now.AddMinutes(-1).ToString());
+        PlayerPrefs.SetString("TimeForNextRateUsPopup", DateTime.Now.AddMinutes(-1).ToString(System.Globalization.CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
         using var due = Start(p.PrefsFile);
         Assert.True(RateUsPanel.instance.ShouldShow());

@@ -151,6 +151,17 @@ public class RoundTests
     }
 
     [Fact]
+    public void StatePopGoesBackPastTheStateItLeaves()
+    {
+        using var p = Round();
+        GameController.currentState = GameStates.Pause;
+        GameController.PopState();
+        Assert.Equal(GameStates.Game, GameController.currentState);
+        GameController.PopState();
+        Assert.NotEqual(GameStates.Pause, GameController.currentState);
+    }
+
+    [Fact]
     public void EatOrDieByLevelRequirement()
     {
         using var p = Round();
