@@ -81,6 +81,7 @@ public class AroundTests
         Assert.Equal(1, kits[0][4].location.x);
         Assert.Equal(new Vector3(40, 0, 0), kits[0][4].transform.position);
         Assert.Equal(new Vector3(0, -40, 0), kits[0][0].transform.position);
+        var placed = UnityEngine.Object.FindObjectsOfType<Obstacle>().ToDictionary(o => o, o => o.transform.localPosition);
         for (int i = 0; i < 5; i++) { player.Health = player.maxHealth; p.Do("frames 1"); }
         Assert.Equal(5, player.Level);
         Assert.NotEqual(rest, cam.transform.localPosition);
@@ -91,6 +92,8 @@ public class AroundTests
         var size = cam.orthographicSize;
         p.Do("frames 6");
         Assert.Equal(size + 0.4f, cam.orthographicSize, 3);
+        // Faded objects move back from where they stood.
+        Assert.All(placed.Keys.Where(o => (bool)Scene.Get(o, "faded")), o => Assert.InRange((o.transform.localPosition - placed[o]).magnitude, 0, 3));
         var wave = UnityEngine.Object.FindObjectOfType<EnvironmentWaveSurface>();
         var edge = wave.GetComponent<EdgeCollider2D>().points.ToArray();
         p.Do("release", "wait 3");
