@@ -44,7 +44,7 @@ public class Obstacle : LevelBasedObject
     {
         timer += dt;
 
-        if (movementDirection.x != 0 && movementDirection.y != 0)
+        if (movementDirection.x != 0 || movementDirection.y != 0)
         {
             transform.localPosition = startLocal + movementDirection * movementCurve.Evaluate(timer);
         }

@@ -196,6 +196,9 @@ public class RoundTests
         Assert.Equal(1, PlayerPrefs.GetInt("GameCenterFailedAuth"));
         p.Do("wait 2", "tap RestartButton", "frames 2");
         var wall = Object.FindObjectsOfType<Obstacle>().OrderBy(m => (m.transform.position - Pos).sqrMagnitude).First();
+        var y = wall.transform.localPosition.y;
+        p.Do("frames 30");
+        Assert.NotEqual(y, wall.transform.localPosition.y, 2); // a wall moves up along its curve
         Player.instance.transform.position = wall.transform.position + new Vector3(0, -2f, 0);
         Assert.Contains("state: EOR", p.Do("touch 540 700", "drag 540 950", "frames 40", "release", "show"));
         p.Do("wait 2", "tap RestartButton", "frames 2");
