@@ -3,8 +3,9 @@
  * food purchases that feed it. AddFishToUpgradeUI clones a placeholder for each fish and resizes
  * the strip. The scroll snap then reports the visible index to UpdateFishInfo, which sets
  * selectedFish and currIndex. Update eases the fill slider toward targetPercentage; once both
- * reach 1 for a fish below its last art level, it calls LevelUpFishButton, which evolves the fish and rebuilds its art at the same
- * index. addedFish and addedArt are parallel lists that share indices.
+ * reach 1 for a fish below its last art level, it calls LevelUpFishButton, which evolves the
+ * fish and rebuilds its art at the same index. addedFish and addedArt are parallel lists that
+ * share indices.
  */
 using UnityEngine;
 using UnityEngine.UI;
