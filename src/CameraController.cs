@@ -183,6 +183,7 @@ public class CameraController : MonoBehaviour
     public void SetCurrentOrtho(float size)
     {
         updateCamViewDiff = true;
+        SetTargetOrtho(size);
         if (!moveCam)
         {
             m_cam.orthographicSize = size;

@@ -171,6 +171,12 @@ public class RoundTests
         p.Do("wait 3");
         Assert.All(Object.FindObjectsOfType<Kit>(), k => Assert.Equal(1, k.kitLevel));
         Assert.Equal(10.5f, Scene.MainCamera.orthographicSize, 1);
+        CameraController.instance.SetCurrentOrtho(6); // the size set now is the one kept
+        p.Do("frames 30");
+        Assert.Equal(6f, Scene.MainCamera.orthographicSize);
+        Scene.Set(CameraController.instance, "moveCam", true);
+        CameraController.instance.SetCurrentOrtho(9); // the depth follows the size set
+        Assert.Equal(-750f, Scene.MainCamera.transform.localPosition.z);
         Assert.Empty(Debug.Errors);
     }
 
