@@ -248,6 +248,17 @@ public class RoundTests
     }
 
     [Fact]
+    public void VectorSettersChangeTheCallersVector()
+    {
+        var v2 = Vector2.zero;
+        v2.SetX(1);
+        var v3 = Vector3.zero;
+        v3.SetXY(2, 3);
+        Assert.Equal(new Vector2(1, 0), v2);
+        Assert.Equal(new Vector3(2, 3, 0), v3);
+    }
+
+    [Fact]
     public void GoldFishGivesCoinsAndCurrentsPush()
     {
         using var p = Round();
