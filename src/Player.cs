@@ -605,7 +605,6 @@ public class Player : Entity {
                 break;
 
             case PlayerStates.InAir:
-                currentState = PlayerStates.InWater;
                 velocity.y -= gravity * dt;
                 break;
 

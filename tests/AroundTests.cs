@@ -168,7 +168,7 @@ public class AroundTests
     {
         using var p = Round();
         Player.instance.transform.position = new Vector3(8, 28, 0);
-        p.Do("touch 540 700", "drag 540 1000", "wait 1.5");
+        p.Do("touch 540 700", "drag 540 1000", "wait 1");
         Assert.True(Player.instance.transform.position.y > 30.5f);
         Assert.Contains(PFXPool.instance.GetComponentsInChildren<ParticleSystem>(), s => s.name.StartsWith("SplashPFX") && s.isPlaying);
         Assert.Empty(Debug.Errors);
