@@ -161,7 +161,10 @@ public class EOR_UI : MonoBehaviour {
         hiscore = Inventory.Currencies.Get(Inventory.CurrencyTypes.HiScore);
 
         if(!FTUELaunch) {
-            if(score > hiscore) Inventory.Currencies.Set(Inventory.CurrencyTypes.HiScore,score);
+            if(score > hiscore) {
+                hiscore = score;
+                Inventory.Currencies.Set(Inventory.CurrencyTypes.HiScore,score);
+            }
         }
             Inventory.Currencies.Add(Inventory.CurrencyTypes.EggEXP,score);
 
@@ -279,7 +282,7 @@ public class EOR_UI : MonoBehaviour {
                 }
                 artObj.transform.localScale = Vector3.one*scaleVal;
 
-                if(prevFillAmount > expSlider.value && eggXP < maxEggXP) {
+                if(prevFillAmount < expSlider.value && eggXP < maxEggXP) {
                     burstAnimator.Play("Burst_In",0,0f);
                 }
                 yield return null;
