@@ -120,7 +120,7 @@ public class TreasureChest : MonoBehaviour
             if (isFull)
             {
                 fullIdlePFX.gameObject.SetActive(true);
-                fullIdleMegaPFX.gameObject.SetActive(true);
+                fullIdleMegaPFX.gameObject.SetActive(false);
 
                 megaChestIdlePFX.gameObject.SetActive(false);
             }
@@ -186,7 +186,7 @@ public class TreasureChest : MonoBehaviour
 
         if (potentialCoinsToGive > 0)
         {
-            bool wasFull = potentialCoinsToGive >= maxCoins;
+            bool wasFull = coinsToGive >= maxCoins;
 
             potentialCoinsToGive = Mathf.Clamp(potentialCoinsToGive, 0, (_doubleCoins) ? maxCoins * 2 : maxCoins);
 
