@@ -177,10 +177,10 @@ public class Enemy : LevelBasedObject {
 			if(dot > oo || dot < -oo) {
 				// clamp swim dir
 				float angle = EnemyPool.instance.randomisedSwimDirectionUpOffset;
-				if(swimDirection.x > 0f && swimDirection.y < 0f || swimDirection.x < 0f && swimDirection.y > 0f) 
+				if(swimDirection.x > 0f && swimDirection.y > 0f || swimDirection.x < 0f && swimDirection.y < 0f) 
 					angle = -angle;
 				
-				swimDirection = Quaternion.AngleAxis(EnemyPool.instance.randomisedSwimDirectionUpOffset, new Vector3(0, 0, 1)) * swimDirection;
+				swimDirection = Quaternion.AngleAxis(angle, new Vector3(0, 0, 1)) * swimDirection;
 			}
 		}
 	}

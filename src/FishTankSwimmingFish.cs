@@ -59,11 +59,11 @@ public class FishTankSwimmingFish : MonoBehaviour {
         if (dot > upDotLimit || dot < -upDotLimit)
         {
             float angle = 45;
-            if ((dir.x > 0 && dir.y < 0) || (dir.x < 0 && dir.y > 0))
+            if ((dir.x > 0 && dir.y > 0) || (dir.x < 0 && dir.y < 0))
             {
                 angle *= -1;
             }
-            dir = Quaternion.AngleAxis(45, new Vector3(0, 0, 1)) * dir;
+            dir = Quaternion.AngleAxis(angle, new Vector3(0, 0, 1)) * dir;
         }
         
         // advance a bunch of frames so that the stops go where they're supposed to
