@@ -110,10 +110,10 @@ public class BackgroundParallax : MonoBehaviour
 			backgroundMaterials[i].color = defaultCols[i];
 		}
 
-        // DISABLE CURRENT BACKGROUND
-        for ( int i = 0; i < 9; i ++ )
+        // DISABLE ALL BACKGROUNDS (a fade stopped above leaves the previous one on)
+        for ( int i = 0; i < backgroundkits.Count * 9; i ++ )
         {
-            backgroundkits[current][i].gameObject.SetActive(false);
+            backgroundkits[i / 9][i % 9].gameObject.SetActive(false);
         }
         current = 0;
         // ENABLE the first

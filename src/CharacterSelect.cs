@@ -496,9 +496,9 @@ public class CharacterSelect : MonoBehaviour
         var character = CharacterArtLoader.GetArtObj(charName);
         PlayerPrefs.SetString("selectedCharacter", character.name);
         Player.instance.SetNewArt(character.artObj);
-        if (PlayerPrefs.GetString("selectedCharacter") == CharacterArtLoader.GetArtObj(currentCharacterID).name)
+        if (PlayerPrefs.GetString("selectedCharacter") == character.name)
         {
-            tickTrans.SetParent(fishScrollItems[currentCharacterID].fishParent, false);
+            tickTrans.SetParent(characterMap[character.name].transform.parent, false);
         }
 
         AudioController.Play("UI_Select_T");

@@ -378,7 +378,7 @@ public class EnvironmentWaveSurface : MonoBehaviour
 		//Firstly, create the values (using the wavedata variables) needed for each point
 		for(int i = 0; i < wc; i++)
 		{
-			if(waves[i].waveLength > 0 )
+			if(waves[i].waveLength > 0 && waves[i].amplitude != 0)
 			{
 				waves[i].frequency = 2*Mathf.PI / waves[i].waveLength;
 				waves[i].phaseOffset = waves[i].speed * waves[i].frequency;

@@ -28,8 +28,8 @@ public class FishFoodPurchase : MonoBehaviour
 			PopupWindowUI.instance.PopupOrQueue(new PopupMessageBase.PopupInfo("Purchase Failed", null, "You already have " + foodMax + "/" + foodMax + " FISH FOOD", "Okay!", PopupWindowContainer.PopupIDs.SingleOption));
 			return;
 		}
-		float moneyCostPerFood = (float)costInCoins / fishFoodToBuy;
-		if(Inventory.Currencies.Subtract(Inventory.CurrencyTypes.Coins, (int)(fishFoodToAdd * moneyCostPerFood), true))
+		float moneyCost = (float)fishFoodToAdd * costInCoins / fishFoodToBuy;
+		if(Inventory.Currencies.Subtract(Inventory.CurrencyTypes.Coins, Mathf.CeilToInt(moneyCost), true))
 		{
 			PopupWindowUI.instance.PopupOrQueue(new PopupMessageBase.PopupInfo("Purchase Successful", null, "Purchased " + fishFoodToAdd + " FISH FOOD", "Okay!", PopupWindowContainer.PopupIDs.SingleOption));
 			int newFoodAmount = Inventory.Currencies.Get(Inventory.CurrencyTypes.FishFood) + fishFoodToAdd;

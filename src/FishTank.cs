@@ -502,6 +502,7 @@ public class FishTank : MonoBehaviour {
     {
         tankLevel++;
         SaveTank();
+        UpdateMaxFishFood();
         Toggle(false);
         Toggle(true);
 

@@ -221,7 +221,6 @@ public class Kit : MonoBehaviour
             var s = spawners[currentSpawnerUpdateItter];
 
             if (s.IsSpawned) {
-                currentSpawnerUpdateItter ++;
                 i --;
 
                 consecutiveNull ++;

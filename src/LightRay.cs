@@ -68,4 +68,9 @@ public class LightRay : MonoBehaviour
         }
     }
 
+    void OnDestroy( )
+    {
+        Destroy( mesh );
+    }
+
 }

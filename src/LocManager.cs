@@ -103,7 +103,7 @@ public class LocManager : MonoBehaviour
 
         for ( int i = 0; i < lines.Length; ++i ) {
             string line = lines[i];
-            if ( line == " " || !string.IsNullOrEmpty( line.Trim( ) ) ) {
+            if ( !string.IsNullOrEmpty( line.Trim( ) ) ) {
                 string[] fields = line.Split( '\t' );
                 if ( fields.Length != numLanguages ) {
                     throw new UnityException( "Error parsing '" + category + ".csv' line " + i + ": Incorrect number of columns (has " + fields.Length + ", expected " + numLanguages + "\n" + line );

@@ -34,7 +34,7 @@ public class StraightLine : MonoBehaviour
 		
 		Transform[] childObjects = pointContainer.GetComponentsInChildren<Transform>();
 		// First one is the parent
-		if(childObjects.Length > 0)
+		if(childObjects.Length > 1)
 		{
 			// GetComponentsInChildren also returns the container itself, so it is skipped. For
 			// example, three markers with loop on give 4 - 1 + 1 = 4 positions, the last one
