@@ -615,7 +615,6 @@ public class Player : Entity {
                 break;
 
             case PlayerStates.InAir:
-                currentState = PlayerStates.InWater;
                 velocity.y -= gravity * dt;
                 break;
 

@@ -182,6 +182,12 @@ public class RoundTests
         p.Do("wait 3");
         Assert.All(Object.FindObjectsOfType<Kit>(), k => Assert.Equal(1, k.kitLevel));
         Assert.Equal(10.5f, Scene.MainCamera.orthographicSize, 1);
+        CameraController.instance.SetCurrentOrtho(6); // the size set now is the one kept
+        p.Do("frames 30");
+        Assert.Equal(6f, Scene.MainCamera.orthographicSize);
+        Scene.Set(CameraController.instance, "moveCam", true);
+        CameraController.instance.SetCurrentOrtho(9); // the depth follows the size set
+        Assert.Equal(-750f, Scene.MainCamera.transform.localPosition.z);
         Assert.Empty(Debug.Errors);
     }
 
@@ -253,6 +259,17 @@ public class RoundTests
             Assert.Equal(shown, !HZInterstitialAd.IsAvailable());
             Assert.Contains("tap RestartButton: ok", p.Do("tap RestartButton"));
         }
+    }
+
+    [Fact]
+    public void VectorSettersChangeTheCallersVector()
+    {
+        var v2 = Vector2.zero;
+        v2.SetX(1);
+        var v3 = Vector3.zero;
+        v3.SetXY(2, 3);
+        Assert.Equal(new Vector2(1, 0), v2);
+        Assert.Equal(new Vector3(2, 3, 0), v3);
     }
 
     [Fact]
