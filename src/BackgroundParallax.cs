@@ -111,9 +111,10 @@ public class BackgroundParallax : MonoBehaviour
 		}
 
         // DISABLE ALL BACKGROUNDS (a fade stopped above leaves the previous one on)
-        for ( int i = 0; i < backgroundkits.Count * 9; i ++ )
+        for ( int i = 0; i < backgroundkits.Count; i ++ )
         {
-            backgroundkits[i / 9][i % 9].gameObject.SetActive(false);
+            for (int x = 0; x < 9; x++)
+                backgroundkits[i][x].gameObject.SetActive(false);
         }
         current = 0;
         // ENABLE the first

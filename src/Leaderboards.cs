@@ -18,7 +18,8 @@ public class Leaderboards : MonoBehaviour
         Init( );
     }
 
-    void Init( )
+    // Sign-in at start is skipped after a failed one; askedFor, the player's request, tries again.
+    void Init( bool askedFor = false )
     {
 #if UNITY_ANDROID
         leaderboardID = androidLeaderboardID;
@@ -29,7 +30,7 @@ public class Leaderboards : MonoBehaviour
         GooglePlayGames.PlayGamesPlatform.Activate( );
         instance = this;
 
-        if ( PlayerPrefs.HasKey( "GameCenterFailedAuth" ) ) {
+        if ( !askedFor && PlayerPrefs.HasKey( "GameCenterFailedAuth" ) ) {
             return;
         }
 
@@ -70,9 +71,7 @@ public class Leaderboards : MonoBehaviour
         if ( GooglePlayGames.PlayGamesPlatform.Instance != null && GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated( ) ) {
             GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI( androidLeaderboardID );
         } else {
-            // Asked for by the player: sign-in is tried again even after a failed one.
-            PlayerPrefs.DeleteKey( "GameCenterFailedAuth" );
-            Init( );
+            Init( true );
         }
 #else
         Social.ShowLeaderboardUI( );
@@ -91,8 +90,7 @@ public class Leaderboards : MonoBehaviour
         if ( Social.localUser.authenticated ) {
             Social.ReportScore( _score, leaderboardID, HighScoreCheck );
         } else {
-            PlayerPrefs.DeleteKey( "GameCenterFailedAuth" );
-            Init( );
+            Init( true );
         }
     }
 
@@ -153,8 +151,7 @@ public class Leaderboards : MonoBehaviour
         if ( GooglePlayGames.PlayGamesPlatform.Instance != null && GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated( ) ) {
             GooglePlayGames.PlayGamesPlatform.Instance.ShowAchievementsUI( );
         } else {
-            PlayerPrefs.DeleteKey( "GameCenterFailedAuth" );
-            Init( );
+            Init( true );
         }
 #else
         Social.ShowAchievementsUI( );
