@@ -1,4 +1,4 @@
-// Jobs 19-21: debug aids, version, region, audio per state and the per-frame effects, through the start's scene.
+// Debug aids, version, region, audio per state and the per-frame effects, through the start's scene.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,7 +12,7 @@ public class AroundTests
     static string Labels() => string.Join("|", GUI.labels);
 
     [Fact]
-    public void Job19_DebugAids()
+    public void DebugAids()
     {
         using var p = new Play();
         p.Do("wait 0.6");
@@ -41,7 +41,7 @@ public class AroundTests
     }
 
     [Fact]
-    public void Job20_VersionRegionAndAudioPerState()
+    public void VersionRegionAndAudioPerState()
     {
         var culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("en-GB");
@@ -68,7 +68,7 @@ public class AroundTests
     }
 
     [Fact]
-    public void Job21_EffectsRunThroughARoundAndAnEvolution()
+    public void EffectsRunThroughARoundAndAnEvolution()
     {
         using var p = Round();
         var cam = Scene.MainCamera; var player = Player.instance; var bg = BackgroundParallax.instance;

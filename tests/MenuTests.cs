@@ -1,4 +1,4 @@
-// Jobs 8, 9 and 13 from the start: screens, character select, tutorial.
+// From the start: screens, character select, tutorial.
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +12,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job8_SwipeAndNavBarMoveBetweenScreens()
+    public void SwipeAndNavBarMoveBetweenScreens()
     {
         using var p = Fresh();
         Assert.Equal(PanelID.MainMenu, ScreenScroller.Instance.GetCurrentPanel());
@@ -59,7 +59,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job9_CharacterSelect_AdsUnlockAndSelect()
+    public void CharacterSelect_AdsUnlockAndSelect()
     {
         using var p = Fresh();
         p.Do("tap Nav_CharacterSelect", "frames 60");
@@ -104,7 +104,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job13_TutorialChapterSavedResumedAndSkipped()
+    public void TutorialChapterSavedResumedAndSkipped()
     {
         using var p = Fresh(false);
         var o = p.Do("show");
@@ -141,7 +141,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job13_TutorialEggStepLeadsFromTheEndScreenToTheEggs()
+    public void TutorialEggStepLeadsFromTheEndScreenToTheEggs()
     {
         using var p = Fresh(false);
         p.Do("tap PopupConfirm", "frames 5", "tap PlayButton", "frames 3");

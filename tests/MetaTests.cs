@@ -1,4 +1,4 @@
-// Jobs 10, 11 and 12 from the start: eggs, the fish tank, fish food and feeding.
+// From the start: eggs, the fish tank, fish food and feeding.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -27,7 +27,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job10_ClaimAndHatchAnEgg()
+    public void ClaimAndHatchAnEgg()
     {
         using var p = Fresh();
         Inventory.Currencies.Set(C.EggEXP, 500);
@@ -74,7 +74,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job11_TankCoinsChestUpgradeAndSkins()
+    public void TankCoinsChestUpgradeAndSkins()
     {
         using var p = Fresh();
         FishTank.instance.GetTankFish(0).ForceLastCollectionTime(TimeValidator.Instance.GetRealTime().AddMinutes(-300));
@@ -140,7 +140,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void Job12_BuyFoodAndFeedUntilEvolved()
+    public void BuyFoodAndFeedUntilEvolved()
     {
         using var p = Fresh();
         p.Do("tap Nav_Shop", "frames 60");

@@ -1,4 +1,4 @@
-// Jobs 14-18: popups, language, leaderboards, purchases and saved progress, through the start's scene.
+// Popups, language, leaderboards, purchases and saved progress, through the start's scene.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,7 +33,7 @@ public class PopupTests
     }
 
     [Fact]
-    public void Job14_QuitPopupQueuesCrossPromoAndRunsCallbacks()
+    public void QuitPopupQueuesCrossPromoAndRunsCallbacks()
     {
         using var p = Start();
         p.Do("key Escape");
@@ -55,7 +55,7 @@ public class PopupTests
     }
 
     [Fact]
-    public void Job15_LanguageButtonsRelabelAndAreKept()
+    public void LanguageButtonsRelabelAndAreKept()
     {
         using var p = Start();
         p.Do("tap SettingsButton");
@@ -79,7 +79,7 @@ public class PopupTests
     }
 
     [Fact]
-    public void Job16_SignInFailsOnceThenIsSkippedUntilAskedFor()
+    public void SignInFailsOnceThenIsSkippedUntilAskedFor()
     {
         Play start = null;
         var first = Logs(() => { start = Start(); start.Do("quit"); });
@@ -98,7 +98,7 @@ public class PopupTests
     }
 
     [Fact]
-    public void Job17_PurchasesAndRestoreStayUnpaid()
+    public void PurchasesAndRestoreStayUnpaid()
     {
         using var p = Start();
         p.Do("tap Nav_Shop", "tap BuyMegaChest");
@@ -144,7 +144,7 @@ public class PopupTests
     }
 
     [Fact]
-    public void Job18_ProgressSurvivesRestart()
+    public void ProgressSurvivesRestart()
     {
         using var p = Start();
         Inventory.Currencies.Add(Inventory.CurrencyTypes.Coins, 20000);

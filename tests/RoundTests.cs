@@ -1,4 +1,4 @@
-// The round (jobs 1-7): start, steer, eat, the world around the fish, coins, death and the end of
+// The round: start, steer, eat, the world around the fish, coins, death and the end of
 // round, pause; then the rules they rest on.
 using System.Linq;
 using UnityEngine;
@@ -38,7 +38,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void Job1_PlayButtonStartsARound()
+    public void PlayButtonStartsARound()
     {
         using var p = new Play();
         p.Do("tap FTUE_SkipAll", "tap PopupConfirm", "frames 2");
@@ -55,7 +55,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void Job2_TouchAndDragSteerTheFish()
+    public void TouchAndDragSteerTheFish()
     {
         using var p = Round();
         var start = Pos;
@@ -74,7 +74,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void Job3_EatingASmallerFishScoresAndABiggerOneKills()
+    public void EatingASmallerFishScoresAndABiggerOneKills()
     {
         using var p = Round();
         var minnow = Fish(0, 0, 1.5f);
@@ -95,7 +95,7 @@ public class RoundTests
     static object Get(object o, string f) { return Scene.Get(o, f); }
 
     [Fact]
-    public void Job4_KitsAndSpawnersStandAroundTheFish()
+    public void KitsAndSpawnersStandAroundTheFish()
     {
         using var p = Round();
         p.Do("frames 10");
@@ -106,7 +106,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void Job5_SwimmingIntoACoinCollectsIt()
+    public void SwimmingIntoACoinCollectsIt()
     {
         using var p = Round();
         var coin = Object.FindObjectsOfType<Coin>().OrderBy(c => (c.transform.position - Pos).sqrMagnitude).First();
@@ -117,7 +117,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void Job6_StarvingEndsTheRoundAndRestartStartsAgain()
+    public void StarvingEndsTheRoundAndRestartStartsAgain()
     {
         using var p = Round();
         Inventory.Currencies.Set(C.CurrentScore, 120);
@@ -133,7 +133,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void Job7_PauseAndResume()
+    public void PauseAndResume()
     {
         using var p = Round();
         Assert.Contains("tap PauseButton: ok", p.Do("tap PauseButton"));
