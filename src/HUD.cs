@@ -27,9 +27,9 @@ public class HUD : MonoBehaviour
 
   private void Start()
   {
-    Player.onEXPAdded += new Action<int>(addXP);
+    Player.onEXPAdded += addXP;
 
-    GameController.ResetGame += new Action(ResetXPBar);
+    GameController.ResetGame += ResetXPBar;
   }
 
 	private void OnEnable()
