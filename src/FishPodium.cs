@@ -45,7 +45,7 @@ public class FishPodium : MonoBehaviour
 			List<Animator> animatorList = new List<Animator>();
 			for (int i = 0; i < FishTank.instance.eggPrefabs.Length; i++)
 			{
-				GameObject eggObject = GameObject.Instantiate(FishTank.instance.eggPrefabs[i], eggLocator, false) as GameObject;
+				GameObject eggObject = GameObject.Instantiate(FishTank.instance.eggPrefabs[i], eggLocator, false);
 				eggObject.transform.localPosition = Vector3.zero;
 				animatorList.Add(eggObject.GetComponent<Animator>());
 			}
