@@ -97,10 +97,10 @@ public class FTUEManager : MonoBehaviour
         ftueButtonMap = new Dictionary<FTUEButtons, UI_FTUEMapButton>();
         List<UI_FTUEScreen> ftueBookMarks = new List<UI_FTUEScreen>();
 
-        Transform FTUEManager = this.transform.parent;
+        Transform ftueRoot = this.transform.parent;
 
-        UI_FTUEScreen[] screens_search = FTUEManager.GetComponentsInChildren<UI_FTUEScreen>(true);
-        UI_FTUEMapButton[] FTUEButtonMappings_Tmp = FTUEManager.GetComponentsInChildren<UI_FTUEMapButton>(true);
+        UI_FTUEScreen[] screens_search = ftueRoot.GetComponentsInChildren<UI_FTUEScreen>(true);
+        UI_FTUEMapButton[] FTUEButtonMappings_Tmp = ftueRoot.GetComponentsInChildren<UI_FTUEMapButton>(true);
 
         foreach (UI_FTUEMapButton btn in FTUEButtonMappings_Tmp)
         {
@@ -116,9 +116,7 @@ public class FTUEManager : MonoBehaviour
 
         for (int i = 0; i < screens_search.Length; i++)
         {
-            int localIndex = i;
-
-            screens_search[i].Init(localIndex);
+            screens_search[i].Init(i);
 
             if (screens.ContainsKey(screens_search[i].screenKey))
             {
@@ -410,7 +408,7 @@ public class FTUEManager : MonoBehaviour
 
     public void ResetChapter(UI_FTUEScreen _startingScreen)
     {
-        for (int i = (int)_startingScreen.Index; i < allScreens.Length; i++)
+        for (int i = _startingScreen.Index; i < allScreens.Length; i++)
         {
             SetScreenAsNotShown(allScreens[i].screenKey, true);
             if (allScreens[i].bookmarkEnd)
