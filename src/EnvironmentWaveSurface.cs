@@ -167,16 +167,16 @@ public class EnvironmentWaveSurface : MonoBehaviour
 		bottomLeft = -transform.localScale;
 		topRight = transform.position + transform.localScale;
 
-		GameObject newCam = new GameObject();
-		newCam.transform.SetParent(transform);
-		newCam.layer = LayerMask.NameToLayer("Water");
-		newCam.transform.localPosition = Vector3.zero;
-		newCam.transform.localRotation = Quaternion.identity;
+		GameObject waterMeshGO = new GameObject();
+		waterMeshGO.transform.SetParent(transform);
+		waterMeshGO.layer = LayerMask.NameToLayer("Water");
+		waterMeshGO.transform.localPosition = Vector3.zero;
+		waterMeshGO.transform.localRotation = Quaternion.identity;
 		//Set up the wave surface data.
 		waterMesh = new Mesh();
-		newCam.AddComponent<MeshFilter>().sharedMesh = waterMesh;
+		waterMeshGO.AddComponent<MeshFilter>().sharedMesh = waterMesh;
 		waterMat = new Material(waterMaterial);
-		newCam.AddComponent<MeshRenderer>().sharedMaterial = waterMat;
+		waterMeshGO.AddComponent<MeshRenderer>().sharedMaterial = waterMat;
 		//Now create the surface mesh
 		surfaceMeshGO = new GameObject();
 		surfaceMeshGO.transform.SetParent(transform);
