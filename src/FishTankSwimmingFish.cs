@@ -178,8 +178,7 @@ public class FishTankSwimmingFish : MonoBehaviour {
                 {
                     float angleUp = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
                     angleUp = angleUp - Mathf.Floor(angleUp / 360) * 360;
-                    Vector3 euler;
-                    euler = new Vector3();
+                    Vector3 euler = new Vector3();
                     euler.z = angleUp;
 
                     if (angleUp > 90 && angleUp < 270)
@@ -275,9 +274,7 @@ public class FishTankSwimmingFish : MonoBehaviour {
         string loadString = PlayerPrefs.GetString(charArt.name + "_ZenStats");
         if (!string.IsNullOrEmpty(loadString))
         {
-            SaveData loadData = new SaveData();
-
-            loadData = (SaveData)JsonUtility.FromJson(loadString, typeof(SaveData));
+            SaveData loadData = (SaveData)JsonUtility.FromJson(loadString, typeof(SaveData));
             
             level = loadData.level;
             fishFoodUsed = loadData.fishFoodUsed;
