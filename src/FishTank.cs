@@ -313,10 +313,8 @@ public class FishTank : MonoBehaviour {
 
     public void MoveCamera(int currentIndex, float offset)
     {
-        Vector3 targetPos;
-        Vector3 nextPos;
-        targetPos = cameraLocators[currentIndex].transform.position;
-        nextPos = cameraLocators[offset > 0f ? currentIndex + 1 : currentIndex - 1].transform.position;
+        Vector3 targetPos = cameraLocators[currentIndex].transform.position;
+        Vector3 nextPos = cameraLocators[offset > 0f ? currentIndex + 1 : currentIndex - 1].transform.position;
 
         cameraPos.x = Mathf.LerpUnclamped(targetPos.x, nextPos.x, Mathf.Abs(offset));
         cameraPos.y = Mathf.Lerp(targetPos.y, nextPos.y, Mathf.Abs(offset));
