@@ -427,7 +427,7 @@ public class FishTank : MonoBehaviour {
     /// <returns></returns>
     public Egg.Rarity GetRandomEggRarity()
     {
-        return (Egg.Rarity)UnityEngine.Random.Range(0, 4);
+        return (Egg.Rarity)UnityEngine.Random.Range(0, (int)Egg.Rarity.Count);
     }
 
     public void AddNewEgg(Action callback)
