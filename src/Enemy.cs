@@ -126,16 +126,16 @@ public class Enemy : LevelBasedObject {
 		// Each collider's original offset is stored so its x can be mirrored when the fish faces
 		// left.
 		m_cols = GetComponentsInChildren<Collider2D>();
-		int num = m_cols.Length;
+		int colliderCount = m_cols.Length;
 
-		colliderOffset = new Vector2[num];
+		colliderOffset = new Vector2[colliderCount];
 
 		bounds.xMax = float.MinValue;
 		bounds.xMin = float.MaxValue;
 		bounds.yMax = float.MinValue;
 		bounds.yMin = float.MaxValue;
 
-		for(int i = 0; i < num; i++) {
+		for(int i = 0; i < colliderCount; i++) {
 			colliderOffset[i] = m_cols[i].offset;
 
 			bounds.xMax = Mathf.Max(bounds.xMax, m_cols[i].bounds.max.x);
@@ -165,16 +165,16 @@ public class Enemy : LevelBasedObject {
 		timer = 0f;
 		timerDir = 1;
 
-		// A random unit direction is picked. With the default offset of 20, oo is about 0.889, so
+		// A random unit direction is picked. With the default offset of 20, maxUpDot is about 0.889, so
 		// a direction whose dot with up passes that (within about 27 degrees of vertical) is
 		// rotated 20 degrees about z.
 		if(EnemyPool.instance.randomiseSwimDirections) {
 			swimDirection = UnityEngine.Random.insideUnitCircle;
 			swimDirection.Normalize();
 
-			float oo = 1f - EnemyPool.instance.randomisedSwimDirectionUpOffset / 180f;
+			float maxUpDot = 1f - EnemyPool.instance.randomisedSwimDirectionUpOffset / 180f;
 			float dot = Vector2.Dot(swimDirection, Vector2.up);
-			if(dot > oo || dot < -oo) {
+			if(dot > maxUpDot || dot < -maxUpDot) {
 				// clamp swim dir
 				float angle = EnemyPool.instance.randomisedSwimDirectionUpOffset;
 				if(swimDirection.x > 0f && swimDirection.y > 0f || swimDirection.x < 0f && swimDirection.y < 0f) 
@@ -288,8 +288,7 @@ public class Enemy : LevelBasedObject {
 
 		moveDir.Normalize();
 
-		Vector3 r;
-		r = new Vector3();
+		Vector3 r = new Vector3();
 
 		float angle = Mathf.Atan2(moveDir.y, moveDir.x) * Mathf.Rad2Deg;
 		// Wraps atan2's -180..180 into 0..360, so -90 becomes 270.
@@ -336,8 +335,7 @@ public class Enemy : LevelBasedObject {
 			return;
 		}
 
-		Vector3 r;
-		r = new Vector3();
+		Vector3 r = new Vector3();
 
 		float angle = Mathf.Atan2(forward.y, forward.x) * Mathf.Rad2Deg;
 		angle -= Mathf.Floor(angle / 360.0f) * 360.0f;
@@ -468,8 +466,8 @@ public class Enemy : LevelBasedObject {
 		
 	}
 
-	protected bool CheckForWall(out RaycastHit2D inf) {
-		inf = hits[0];
+	protected bool CheckForWall(out RaycastHit2D hit) {
+		hit = hits[0];
 		// Uses the rigidbody's current contacts with the Obstacle layer; the out value is just the
 		// cached array entry.
 		if(m_rigidbody) {
