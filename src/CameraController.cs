@@ -244,9 +244,9 @@ public class CameraController : MonoBehaviour
 
     public bool CheckRadiusInCamera(Vector2 centrePoint, Vector2 centreDir, float radiusSqr)
     {
-        Vector2 really = camRect.center + IcyUtils.ScaleVec(centreDir, camRect.size);
-        float v_dist = Vector2.SqrMagnitude(centrePoint - really);
-        return v_dist < radiusSqr;
+        Vector2 camPoint = camRect.center + IcyUtils.ScaleVec(centreDir, camRect.size);
+        float sqrDistance = Vector2.SqrMagnitude(centrePoint - camPoint);
+        return sqrDistance < radiusSqr;
     }
 
     public void ToggleBlur(bool status)
@@ -256,14 +256,14 @@ public class CameraController : MonoBehaviour
 
     public void ToggleBGSecondLayerRendering(bool status)
     {
-        int layerside = LayerMask.NameToLayer("BG2");
+        int bg2Layer = LayerMask.NameToLayer("BG2");
         if (!status)
         {
-            bg_cam.cullingMask &= ~(1 << layerside);
+            bg_cam.cullingMask &= ~(1 << bg2Layer);
         }
         else
         {
-            bg_cam.cullingMask |= 1 << layerside;
+            bg_cam.cullingMask |= 1 << bg2Layer;
         }
     }
 
