@@ -216,8 +216,8 @@ public class EOR_UI : MonoBehaviour {
 
     // clear the last selected fish and instantiate the selected one
     public void PopulateTankButtonCharacter() {
-        int char_cou = tankButtonCharacterContainer.childCount;
-        for(int i = 0; i < char_cou; i++) {
+        int characterCount = tankButtonCharacterContainer.childCount;
+        for(int i = 0; i < characterCount; i++) {
             Destroy(tankButtonCharacterContainer.GetChild(i).gameObject);
         }
         CharacterLoaderScriptable artObj = CharacterArtLoader.GetArtObj(PlayerPrefs.GetString("selectedCharacter"));
