@@ -420,7 +420,7 @@ public class CharacterSelect : MonoBehaviour
                 if (FishTank.instance.GetTankLevel() >= 4)
                     heightDiff *= SettingsContainer.Get.upgradedFishCostPercentage;
 
-                targetFillValue = (float)currentUpgradeableFish.fishFoodUsed / (float)foodRequired;
+                targetFillValue = (float)currentUpgradeableFish.fishFoodUsed / foodRequired;
 
                 // Player has enough to make progress, disable buy button
                 if (Inventory.Currencies.Get(currencyType) >= feedAmount)

@@ -30,7 +30,7 @@ public class Coin : Pickup
         ObjectPool.Recycle(gameObject);
 
         Inventory.Currencies.Add(Inventory.CurrencyTypes.Coins, coinsValue, false);
-        PFXPool.instance.PlayPFX(coinPFX, transform.position, (Transform)null);
+        PFXPool.instance.PlayPFX(coinPFX, transform.position, null);
 
         Player.instance.Health += 0.2f;
         AudioController.Play("Coin_Pickup");
