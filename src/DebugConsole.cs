@@ -177,9 +177,7 @@ public class DebugConsole : MonoBehaviour
 
         Prune();
 
-        float startY = PaddingY;
-        float y = startY;
-        m_rect.y = y;
+        m_rect.y = PaddingY;
 
         for (int i = 0; i < m_entries.Count; ++i)
         {
