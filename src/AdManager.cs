@@ -14,7 +14,7 @@ public class AdManager : MonoBehaviour
 
 	static bool hasInit = false;
 
-	static HeyzapAds.NetworkCallbackListener pp;
+	static HeyzapAds.NetworkCallbackListener networkCallbackListener;
 
 	void Start ()
 	{
