@@ -1,42 +1,323 @@
-using System;
+using System.Collections.Generic;
 using UnityEngine;
+using DG.Tweening;
 
-[Serializable]
-public class PlatformDifficultyContainer
+public class KitManager : MonoBehaviour
 {
-    public int spawnLevel;
-    [NonSerialized]
-    public bool isSpawned;
-    public Kit[] levelKits;
-    public Kit defaultKit;
-    private Kit defaultKitInstance;
+    public static KitManager instance = null;
 
-    public Kit GetDefaultKit() {
-        if (defaultKitInstance == null) {
-            defaultKitInstance = UnityEngine.Object.Instantiate(defaultKit);
+    [SerializeField] private PlatformDifficultyContainer[] kits = null;
+
+    private int maxSpawnLevel = 0;
+
+
+    private Dictionary<int, List<GameObject>> allSpawnedKits = new Dictionary<int, List<GameObject>>();
+    private Dictionary<int, RecycleList> kitPools = new Dictionary<int, RecycleList>();
+    private Dictionary<int, List<GameObject>> prefabsByLevel = new Dictionary<int, List<GameObject>>();
+
+    private Dictionary<int, Dictionary<int, Kit>> kitLocations = new Dictionary<int, Dictionary<int, Kit>>(); // facilitates finding kit by location
+
+    private Vec2Int currentKitPos = new Vec2Int();
+
+    private List<Kit> fadedKits = new List<Kit>();
+
+    private void Awake()
+    {
+        instance = this;
+
+        // Kits spawning first, so they spawn behind
+        for (int i = 0; i < kits.Length; ++i)
+        {
+            kitLocations[i] = new Dictionary<int, Kit>();
+
+            if (!allSpawnedKits.ContainsKey(kits[i].spawnLevel))
+            {
+                allSpawnedKits[kits[i].spawnLevel] = new List<GameObject>();
+            }
+
+            if (!kitPools.ContainsKey(kits[i].spawnLevel))
+            {
+                kitPools[kits[i].spawnLevel] = new RecycleList();
+            }
+
+            if(!prefabsByLevel.ContainsKey(kits[i].spawnLevel))
+            {
+                prefabsByLevel[kits[i].spawnLevel] = new List<GameObject>();
+            }
+
+            for (int j = 0; j < kits[i].levelKits.Length; ++j)
+            {
+                prefabsByLevel[kits[i].spawnLevel].Add(kits[i].levelKits[j].gameObject);
+
+                GameObject kitObj = Instantiate(kits[i].levelKits[j].gameObject);
+
+                allSpawnedKits[kits[i].spawnLevel].Add(kitObj);
+                kitPools[kits[i].spawnLevel].Recycle(kitObj);
+            }
+
+            if (kits[i].spawnLevel > maxSpawnLevel)
+            {
+                maxSpawnLevel = kits[i].spawnLevel;
+            }
+        }
+    }
+
+    private void Start()
+    {
+        kitLocations[currentKitPos.x][currentKitPos.y] = SpawnKit(currentKitPos, true);
+        kitLocations[currentKitPos.x][currentKitPos.y].SetLocationRaw(currentKitPos, Player.instance.transform.position); // sets current and surrounding kits in one go
+        kitLocations[currentKitPos.x][currentKitPos.y].ForceSpawners(true);
+
+        GenerateSurroundingKits(currentKitPos);
+    }
+
+    public void PlayerExitedRegion(Vec2Int block)
+    {
+
+    }
+
+    public void PlayerEnteredRegion(Vec2Int block)
+    {
+        currentKitPos = block;
+
+        foreach (int i in kitLocations.Keys)
+        {
+            foreach (Kit kit in kitLocations[i].Values)
+            {
+                kit.UpdateBasedOnPlayerRegion(block);
+            }
         }
 
-        return defaultKitInstance;
-    } 
-}
-public struct Vec2Int
-{
-    public int x;
-    public int y;
-
-    public Vec2Int(int a_x, int a_y)
-    {
-        x = a_x;
-        y = a_y;
+        GenerateSurroundingKits(currentKitPos);
     }
 
-    public static Vec2Int operator -(Vec2Int lhs, Vec2Int rhs)
+    public void GenerateSurroundingKits(Vec2Int block)
     {
-        return new Vec2Int(lhs.x - rhs.x, lhs.y - rhs.y);
+        Vec2Int newPos = block;
+        newPos.x += 1;
+
+        if (!kitLocations.ContainsKey(newPos.x))
+        {
+            kitLocations[newPos.x] = new Dictionary<int, Kit>();
+        }
+
+        if (!kitLocations[newPos.x].ContainsKey(newPos.y))
+        {
+            kitLocations[newPos.x][newPos.y] = SpawnKit(newPos);
+            kitLocations[newPos.x][newPos.y].SetLocationWithOffset(newPos, block, IcyUtils.xy(kitLocations[block.x][block.y].transform.position) + kitLocations[block.x][block.y].localRect.center);
+        }
+
+
+        newPos = block;
+        newPos.x -= 1;
+
+        if (!kitLocations.ContainsKey(newPos.x))
+        {
+            kitLocations[newPos.x] = new Dictionary<int, Kit>();
+        }
+
+        if (!kitLocations[newPos.x].ContainsKey(newPos.y))
+        {
+            kitLocations[newPos.x][newPos.y] = SpawnKit(newPos);
+            kitLocations[newPos.x][newPos.y].SetLocationWithOffset(newPos, block, IcyUtils.xy(kitLocations[block.x][block.y].transform.position) + kitLocations[block.x][block.y].localRect.center);
+        }
+
+
+        newPos = block;
+        newPos.y += 1;
+
+        if (!kitLocations[newPos.x].ContainsKey(newPos.y))
+        {
+            kitLocations[newPos.x][newPos.y] = SpawnKit(newPos);
+            kitLocations[newPos.x][newPos.y].SetLocationWithOffset(newPos, block, IcyUtils.xy(kitLocations[block.x][block.y].transform.position) + kitLocations[block.x][block.y].localRect.center);
+        }
+
+        newPos = block;
+        newPos.y -= 1;
+
+        if (!kitLocations[newPos.x].ContainsKey(newPos.y))
+        {
+            kitLocations[newPos.x][newPos.y] = SpawnKit(newPos);
+            kitLocations[newPos.x][newPos.y].SetLocationWithOffset(newPos, block, IcyUtils.xy(kitLocations[block.x][block.y].transform.position) + kitLocations[block.x][block.y].localRect.center);
+        }
+
+        // CORNERS
+        newPos = block;
+        newPos.x += 1;
+        newPos.y += 1;
+
+        if (!kitLocations[newPos.x].ContainsKey(newPos.y))
+        {
+            kitLocations[newPos.x][newPos.y] = SpawnKit(newPos);
+            kitLocations[newPos.x][newPos.y].SetLocationWithOffset(newPos, block, IcyUtils.xy(kitLocations[block.x][block.y].transform.position) + kitLocations[block.x][block.y].localRect.center);
+        }
+
+        newPos = block;
+        newPos.x += 1;
+        newPos.y -= 1;
+
+        if (!kitLocations[newPos.x].ContainsKey(newPos.y))
+        {
+            kitLocations[newPos.x][newPos.y] = SpawnKit(newPos);
+            kitLocations[newPos.x][newPos.y].SetLocationWithOffset(newPos, block, IcyUtils.xy(kitLocations[block.x][block.y].transform.position) + kitLocations[block.x][block.y].localRect.center);
+        }
+
+        newPos = block;
+        newPos.x -= 1;
+        newPos.y += 1;
+
+        if (!kitLocations[newPos.x].ContainsKey(newPos.y))
+        {
+            kitLocations[newPos.x][newPos.y] = SpawnKit(newPos);
+            kitLocations[newPos.x][newPos.y].SetLocationWithOffset(newPos, block, IcyUtils.xy(kitLocations[block.x][block.y].transform.position) + kitLocations[block.x][block.y].localRect.center);
+        }
+
+        newPos = block;
+        newPos.x -= 1;
+        newPos.y -= 1;
+
+        if (!kitLocations[newPos.x].ContainsKey(newPos.y))
+        {
+            kitLocations[newPos.x][newPos.y] = SpawnKit(newPos);
+            kitLocations[newPos.x][newPos.y].SetLocationWithOffset(newPos, block, IcyUtils.xy(kitLocations[block.x][block.y].transform.position) + kitLocations[block.x][block.y].localRect.center);
+        }
+
+
     }
 
-    public static Vector2 operator *(Vec2Int lhs, Vector2 rhs)
+    /// <param name="block">Position of the kit to be spawned</param>
+    private Kit SpawnKit(Vec2Int block, bool defaultKit = false)
     {
-        return new Vector2(lhs.x * rhs.x, lhs.y * rhs.y);
+        int levelIndex = Mathf.Min(Mathf.FloorToInt(Player.instance.level / Player.instance.majorTransformationIntervals), maxSpawnLevel);
+
+        Kit newKit = null;
+
+        if (!defaultKit)
+        {
+            newKit = kitPools[levelIndex].RetrieveOrCreateRandom(IcyUtils.GetRandom(prefabsByLevel[levelIndex])).GetComponent<Kit>();
+        }
+        else
+        {
+            newKit = kits[levelIndex].GetDefaultKit().GetComponent<Kit>();
+            newKit.gameObject.SetActive(true);
+            newKit.defaultKit = true;
+        }
+
+        newKit.kitLevel = levelIndex;
+        newKit.enabled = true;
+
+        newKit.SetSpawnerStatus(true);
+
+        newKit.Init();
+
+        return newKit;
+    }
+
+    public void Restart()
+    {
+
+        for (int i = 0, l=fadedKits.Count; i < l; ++i) // fish should be cleared upon intervals, so there shouldn't be any faded kits on restart
+        {
+            kitPools[fadedKits[i].kitLevel].Recycle(fadedKits[i].gameObject);
+            fadedKits[i].enabled = true; 
+        }
+        fadedKits.Clear();
+
+        foreach (int i in kitLocations.Keys)
+        {
+            foreach (Kit kit in kitLocations[i].Values)
+            {
+                if (kit.defaultKit)
+                {
+                    kit.gameObject.SetActive(false);
+                }
+                else
+                {
+                    kitPools[kit.kitLevel].Recycle(kit.gameObject);
+                }
+            }
+            kitLocations[i].Clear();
+        }
+        kitLocations.Clear();
+        currentKitPos.x = 0;
+        currentKitPos.y = 0;
+
+        kitLocations[currentKitPos.x] = new Dictionary<int, Kit>();
+        kitLocations[currentKitPos.x][currentKitPos.y] = SpawnKit(currentKitPos, true);
+        kitLocations[currentKitPos.x][currentKitPos.y].SetLocationWithOffset(currentKitPos, currentKitPos, Player.instance.transform.position);
+
+        kitLocations[currentKitPos.x][currentKitPos.y].ForceSpawners(true);
+
+        GenerateSurroundingKits(currentKitPos);
+    }
+
+    public void SpawnLeveledUpKits()
+    {
+        for (int i = 0, l = fadedKits.Count; i < l; ++i) // fish should be cleared upon intervals, so there shouldn't be any faded kits on restart
+        {
+            kitPools[fadedKits[i].kitLevel].Recycle(fadedKits[i].gameObject);
+            fadedKits[i].enabled = true;
+        }
+        fadedKits.Clear();
+
+        foreach (int i in kitLocations.Keys)
+        {
+            foreach (Kit kit in kitLocations[i].Values)
+            {
+                if (kit.defaultKit)
+                {
+                    kit.SetSpawnerStatus(false);
+                    kit.enabled = false; // it doesn't matter, since the fish will be swapped immediately. Here we just need to make sure to disable it so it won't spawn fish for teh next 5 secs or so.
+                    kit.SetSpawnerStatus(false); // just to be sure
+
+                    continue;
+                }
+
+                if (kit.isActiveAndEnabled)
+                {
+                    kit.SetSpawnerStatus(false); // also important
+                    fadedKits.Add(kit);
+                    
+                    kit.enabled = false; // it doesn't matter, since the fish will be swapped immediately. Here we just need to make sure to disable it so it won't spawn fish for teh next 5 secs or so.
+                    kit.SetSpawnerStatus(false); // just to be sure
+                }
+            }
+            kitLocations[i].Clear();
+        }
+        kitLocations.Clear();
+
+
+        kitLocations[currentKitPos.x] = new Dictionary<int, Kit>();
+        kitLocations[currentKitPos.x][currentKitPos.y] = SpawnKit(currentKitPos, true);
+        kitLocations[currentKitPos.x][currentKitPos.y].SetLocationRaw(currentKitPos, Player.instance.transform.position);
+
+        kitLocations[currentKitPos.x][currentKitPos.y].ForceSpawners(true);
+
+        GenerateSurroundingKits(currentKitPos);
+
+    }
+
+    public void DisableAllActiveSpawners()
+    {
+        foreach (int i in kitLocations.Keys)
+        {
+            foreach (Kit kit in kitLocations[i].Values)
+            {
+                kit.SetSpawnerStatus(false);
+                kit.enabled = false;
+            }
+        }
+    }
+
+    public void RecycleFadedKitFish()
+    {
+        for (int i = 0, l=fadedKits.Count; i < l; ++i)
+        {
+            fadedKits[i].RecycleFadedFish();
+
+            kitPools[fadedKits[i].kitLevel].Recycle(fadedKits[i].gameObject);
+            fadedKits[i].enabled = true;
+        }
+        fadedKits.Clear();
     }
 }
