@@ -324,8 +324,7 @@ public class Player : Entity {
     public int GetEvoLevel()
     {
         string selectedCharacter = PlayerPrefs.GetString("selectedCharacter");
-        int evoLvl = PlayerPrefs.GetInt(selectedCharacter.ToLower() + "_Level", 0);
-        return evoLvl = PlayerPrefs.GetInt(selectedCharacter.ToLower() + "_Level", 0);
+        return PlayerPrefs.GetInt(selectedCharacter.ToLower() + "_Level", 0);
     }
 
     public void SetNewArt(CharacterArt newArtObj)
@@ -645,17 +644,17 @@ public class Player : Entity {
         {
             case PlayerStates.InWater:
                 int bufferSize = Physics2D.OverlapCircleNonAlloc(transform.position, 5f * targetScale.x, circleCastBuffer, 1 << LayerMask.NameToLayer("Food"));
-                bool flag = false;
+                bool edibleFishNear = false;
                 for(int i = 0; i < bufferSize; i++)
                 {
                     if (level >= circleCastBuffer[i].attachedRigidbody.GetComponent<Enemy>().LevelRequirement)
                     {
                         m_anim.SetFloat("MouthOpen", 1f - Mathf.Clamp01((transform.position - circleCastBuffer[i].transform.position).sqrMagnitude / 100f));
-                        flag = true;
+                        edibleFishNear = true;
                     }
                 }
 
-                if(!flag)
+                if(!edibleFishNear)
                     m_anim.SetFloat("MouthOpen", 0);
                 break;
 
