@@ -226,9 +226,7 @@ public class LocManager : MonoBehaviour
             }
 
             if ( textObj != null ) {
-                string output = textObj.Get( CurrentLanguage );
-
-                return output;
+                return textObj.Get( CurrentLanguage );
             }
         }
 
