@@ -55,7 +55,7 @@ public class JoyStick : MonoBehaviour
         InputHandler.onTouchDown -= EnableThumbstick;
     }
 
-    public void ForceFoystickValue(Vector2 dir) {
+    public void ForceJoystickValue(Vector2 dir) {
         touchStart -= IcyUtils.ScaleVec(dir, screenRes) * 0.5f;
     }
 
