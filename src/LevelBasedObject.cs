@@ -7,7 +7,7 @@ public class LevelBasedObject : Entity
 {
 
     private Vector3 defaultScale = new Vector3();
-    private Vector3 zeroScale = new Vector3(0.75f, 0.75f, 0.75f);
+    private Vector3 fadedScale = new Vector3(0.75f, 0.75f, 0.75f);
 
     private float currentFadeTime = 0; // when -> 0, start recycling process
     private float fadeOutTimer = 0;
@@ -31,7 +31,7 @@ public class LevelBasedObject : Entity
     protected override void Awake()
     {
         defaultScale = transform.localScale;
-        zeroScale = Vector3.Scale(transform.localScale, zeroScale);
+        fadedScale = Vector3.Scale(transform.localScale, fadedScale);
         defaultLayer = gameObject.layer;
         bgLayer = LayerMask.NameToLayer("BG");
         noCollisionLayer = LayerMask.NameToLayer("IgnoreCollision");
@@ -69,7 +69,7 @@ public class LevelBasedObject : Entity
             currentFadeTime -= dt;
 
             if (!faded)
-                transform.localScale = Vector3.Lerp(defaultScale, zeroScale, (fadeOutTimer - currentFadeTime) / fadeOutTimer);
+                transform.localScale = Vector3.Lerp(defaultScale, fadedScale, (fadeOutTimer - currentFadeTime) / fadeOutTimer);
 
             if (currentFadeTime <= 0)
                 OnFadeEnd();
