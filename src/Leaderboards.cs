@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
 
@@ -42,7 +41,7 @@ public class Leaderboards : MonoBehaviour
         if ( _success ) {
             Debug.Log( "Authenticated, checking achievements" );
 
-            Social.LoadAchievements( new Action<IAchievement[]>( ProcessLoadedAchievements ) );
+            Social.LoadAchievements( ProcessLoadedAchievements );
 
             Social.LoadScores( leaderboardID, null );
 
