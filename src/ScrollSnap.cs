@@ -59,8 +59,7 @@ public class ScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDr
     {
         // The index is round((totalSize/2 − x − intervals/2) / intervals). With totalSize 1000,
         // intervals 200 and x 150, that is 250 / 200 = 1.25, so the index is 1.
-        int contentPos = Mathf.RoundToInt((totalSize - (content.anchoredPosition.x + totalSize*0.5f) - intervals * 0.5f) / intervals);
-        int pos = contentPos;
+        int pos = Mathf.RoundToInt((totalSize - (content.anchoredPosition.x + totalSize*0.5f) - intervals * 0.5f) / intervals);
 
         // Clamped to the range 0 through numItems, both ends included.
         pos = Mathf.Clamp(pos, 0, numItems);
@@ -83,15 +82,13 @@ public class ScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDr
 
     IEnumerator WaitForSpeedThreshold()
     {
-        int contentPos = 0;
         int pos = 0;
 
         // Lets ScrollRect inertia carry on while the index is tracked, until the speed falls to
         // stoppingSpeed.
         while (Mathf.Abs(rect.velocity.x) > stoppingSpeed)
         {
-            contentPos = Mathf.RoundToInt((totalSize - (content.anchoredPosition.x + (totalSize*0.5f)) - intervals * 0.5f) / intervals);
-            pos = contentPos;
+            pos = Mathf.RoundToInt((totalSize - (content.anchoredPosition.x + (totalSize*0.5f)) - intervals * 0.5f) / intervals);
 
             pos = Mathf.Clamp(pos, 0, numItems);
 
