@@ -44,21 +44,21 @@ public class UIEggScreen : MonoBehaviour
 
         // Set true when at least one of the Common, Rare and Epic rarities still has a character
         // left.
-        bool enabled = false;
+        bool charactersRemain = false;
 
         // If any of the characters have locked levels, display the characters information panel, else remove it
         if (CharacterArtLoader.GetRarityHasRemainingCharacter(Egg.Rarity.Common) ||
             CharacterArtLoader.GetRarityHasRemainingCharacter(Egg.Rarity.Rare) ||
             CharacterArtLoader.GetRarityHasRemainingCharacter(Egg.Rarity.Epic))
         {
-            enabled = true;
+            charactersRemain = true;
         }
 
-        infoPanel.SetActive(enabled);
+        infoPanel.SetActive(charactersRemain);
 
         // The claim button shows only when characters remain, a tank podium is empty and
         // experience has reached the maximum.
-        if (enabled && FishTank.instance.HasEmptyPodium() && Inventory.Currencies.Get(Inventory.CurrencyTypes.EggEXP) >= Inventory.Currencies.Get(Inventory.CurrencyTypes.EggEXP_Max))
+        if (charactersRemain && FishTank.instance.HasEmptyPodium() && Inventory.Currencies.Get(Inventory.CurrencyTypes.EggEXP) >= Inventory.Currencies.Get(Inventory.CurrencyTypes.EggEXP_Max))
         {
             SetNewEggStatus(true);
         }
@@ -67,7 +67,7 @@ public class UIEggScreen : MonoBehaviour
             // When no claim is possible, the bar is forced full in two cases: no characters
             // remain, or experience is full but no podium is free. Without this, the modulus above
             // would draw 200 of 200 as an empty bar.
-            if (!enabled)
+            if (!charactersRemain)
             {
                 value = 1.0f;
                 eggBarFill.value = value;
@@ -89,8 +89,6 @@ public class UIEggScreen : MonoBehaviour
 
     private void UnlockEggLogic()
     {
-        int oldVal = Inventory.Currencies.Get(Inventory.CurrencyTypes.EggEXP);
-
         // Reset egg xp
         Inventory.Currencies.Set(Inventory.CurrencyTypes.EggEXP, 0, false);
 
