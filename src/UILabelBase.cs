@@ -12,7 +12,7 @@ public class UILabelBase : MonoBehaviour {
     protected Text LabelText;
 
     protected virtual void Awake() {
-        this.LabelText = base.GetComponent<Text>();
+        this.LabelText = GetComponent<Text>();
 
         // Fails at load and names the object when no Text is attached.
         if (this.LabelText == null) {
