@@ -52,7 +52,7 @@ public class AdManager : MonoBehaviour
         // if enough time has passed between interstitials?
         else if ((DateTime.Now - inst.lastAdShownTime).TotalSeconds > inst.timeBetweenInterstitials)
         {
-            ShowIntersitialAd(() => { inst.lastAdShownTime = DateTime.Now; OnComplete.Invoke(); }, OnComplete);
+            ShowInterstitialAd(() => { inst.lastAdShownTime = DateTime.Now; OnComplete.Invoke(); }, OnComplete);
         }
         else  // not enough time passed so just go on
         {
@@ -101,7 +101,7 @@ public class AdManager : MonoBehaviour
 		failedToShowAdCallback = null;
     }
 
-	public static void ShowIntersitialAd ( Action AdShownCallback = null, Action AdFailCallback = null )
+	public static void ShowInterstitialAd ( Action AdShownCallback = null, Action AdFailCallback = null )
 	{
         if ( Debug.isDebugBuild)
         {
@@ -162,7 +162,7 @@ public class AdManager : MonoBehaviour
 		}
 	}
 
-	public static bool IncentivizedAdAvaialable ()
+	public static bool IncentivizedAdAvailable ()
 	{
         return HZIncentivizedAd.IsAvailable();
 	}

@@ -449,7 +449,7 @@ public class FTUEManager : MonoBehaviour
         SaveHandler.Flush(true);
     }
 
-    public void SubscribeFUTEMapButton(FTUEButtons btnID, UI_FTUEMapButton btn)
+    public void SubscribeFTUEMapButton(FTUEButtons btnID, UI_FTUEMapButton btn)
     {
         if (!ftueButtonMap.ContainsKey(btnID))
             ftueButtonMap.Add(btnID, btn);

@@ -15,6 +15,6 @@ public class UI_FTUEMapButton : MonoBehaviour {
       highlightLocator = rectTrans;
     if (arrowLocator == null)
       arrowLocator = rectTrans;
-    FTUEManager.instance.SubscribeFUTEMapButton(buttonToMap, this);
+    FTUEManager.instance.SubscribeFTUEMapButton(buttonToMap, this);
   }
 }
