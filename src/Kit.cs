@@ -138,8 +138,7 @@ public class Kit : MonoBehaviour
         localRect.width  /= transform.localScale.x;
         localRect.height /= transform.localScale.y;
 
-        Vector3 newScale;
-        newScale        = new Vector3();
+        Vector3 newScale = new Vector3();
 
         newScale.x      = scale;
         newScale.y      = scale;
@@ -163,9 +162,7 @@ public class Kit : MonoBehaviour
     {
         m_location          = loc;
 
-        Vector2 pos;
-
-        pos             = spawnPos;
+        Vector2 pos     = spawnPos;
 
         pos             += (loc - spawnedByLoc) * localRect.size;
         pos             -= localRect.center;
