@@ -114,10 +114,10 @@ public class FishTankSwimmingFish : MonoBehaviour {
             if (m_col.OverlapPoint(tank.cam.ScreenToWorldPoint(InputHandler.GetTouchPos())))
             {
                 Debug.Log("Released on " + charArt.name);
-                int minutes = RetrieveCoins();
-                if (minutes > 0)
+                int coins = RetrieveCoins();
+                if (coins > 0)
                 {
-                    Inventory.Currencies.Add(Inventory.CurrencyTypes.Coins, minutes, false);
+                    Inventory.Currencies.Add(Inventory.CurrencyTypes.Coins, coins, false);
 
                     PFXPool.instance.PlayPFX(tank.coinPFX, transform.position, gameObject.layer, null);
                     
